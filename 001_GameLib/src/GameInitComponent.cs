@@ -91,7 +91,7 @@ namespace GameLib
                                 int delay = showLoadingGameDataMessage();
                                 if (delay > 0)
                                 {
-                                    mDelayTimer = new GameTimer(delay, FinishLoadingDelegate);
+                                    mDelayTimer = new GameTimer(delay / 1000f, FinishLoadingDelegate);
                                 }
                                 else
                                 {
@@ -213,7 +213,7 @@ namespace GameLib
                                 int delay = showPressStartToBeginMessage();
                                 if (delay > 0)
                                 {
-                                    mDelayTimer = new GameTimer(delay, showMessageDelegate);
+                                    mDelayTimer = new GameTimer(delay / 1000f, showMessageDelegate);
                                 }
                                 else
                                 {

@@ -208,7 +208,7 @@ namespace talvidor.Studio {
 			mInkEffect = SafeEffect.get("FX/Ink", myGame.Content);
 
 			mLoadingMessage = new Frame(myGame);
-			mLoadingMessage.Anchor = Anchor.CENTERED;
+			mLoadingMessage.Anchor = Anchor.CENTER;
 			mLoadingMessage.Lines.setTextAttributes(myGame.StandardFont, LiceGame.EMPHASIS_COLOR);
 			mLoadingMessage.Lines.addText(new string[] { Properties.Resources.studio_msg_loadingDoodle });
 			mLoadingMessage.calcBoundsAndPositions();
@@ -267,7 +267,7 @@ namespace talvidor.Studio {
 			mLice = new List<StudioLouse>();
 			count = reader.readInt();
 			for (; count > 0; count--) {
-				mLice.Add(new StudioLouse(reader, (LiceGame)mMyGame));
+				mLice.Add(new StudioLouse(reader.readVector2(), (SpriteEffects)reader.readInt() == SpriteEffects.None ? Louse.Dir.RIGHT : Louse.Dir.LEFT, (LiceGame)mMyGame));
 			}
 			if (mLice.Count > 0) {
 				mLice[mLice.Count - 1].setIsBlueLouse();
@@ -568,7 +568,7 @@ namespace talvidor.Studio {
 				return false;
 			}
 
-			if (elem is DoodleElem || (elem is LineElem && ((LineElem)elem).MyType == LineElem.Type.JUMP)) {
+			if (elem is DoodleElem || (elem is LineElem && ((LineElem)elem).MyType == LineElem.Type.STANDARD)) {
 				mElems.Add((DoodleElemBase) elem);
 			} else if (elem is StudioOilPaint) {
 				mOilPaint.Add((StudioOilPaint) elem);
@@ -629,7 +629,7 @@ namespace talvidor.Studio {
 			} else if (elem is StudioOilPaint) {
 				mOilPaint.Remove((StudioOilPaint)elem);
 			} else if (elem is LineElem) {
-				if (((LineElem) elem).MyType == LineElem.Type.JUMP) {
+				if (((LineElem) elem).MyType == LineElem.Type.STANDARD) {
 					mElems.Remove(((DoodleElemBase)elem));
 				} else if (((LineElem) elem).MyType == LineElem.Type.POISON) {
 					mPoisonElems.Remove(((LineElem) elem));
@@ -1100,5 +1100,10 @@ namespace talvidor.Studio {
 			}
 			initDepthBuffer(graphics);
 		}
+	}
+
+	// lets foreach run over the List<T>.Enumerator that the get...() methods above return
+	static class EnumeratorForeach {
+		public static List<T>.Enumerator GetEnumerator<T>(this List<T>.Enumerator e) { return e; }
 	}
 }

@@ -1,4 +1,3 @@
-using GameLib.Graphics;
 using GameLib.Input;
 using GameLib.UI;
 using Microsoft.Xna.Framework.Input;

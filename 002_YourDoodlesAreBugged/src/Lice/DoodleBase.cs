@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GameLib;
 using GameLib.IO;
 using GameLib.Particle;
-using GameLib.Skill;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;

@@ -1,4 +1,3 @@
-using GameLib.Graphics;
 using GameLib.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;

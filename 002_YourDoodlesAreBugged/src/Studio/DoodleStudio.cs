@@ -1147,7 +1147,7 @@ namespace talvidor.Studio
                                                (LiceGame.sRandom.NextDouble() > 0.5) ? Louse.Dir.RIGHT : Louse.Dir.LEFT,
                                                mMyGame);
                 }
-                else if ((selectedElem is StudioTeleporter) && (((StudioTeleporter)selectedElem).MyType == Teleporter.Type.SOURCE))
+                else if ((selectedElem is StudioTeleporter) && (((StudioTeleporter)selectedElem).MyType == StudioTeleporter.Type.ENTRY))
                 {
                     StudioTeleporter[] newTeleporters = mDoodle.addTeleporterPair(selectedElem.Pos + add,
                                                                                   ((StudioTeleporter)selectedElem).Buddy.Pos + add, mMyGame);

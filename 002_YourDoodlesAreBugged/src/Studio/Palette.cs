@@ -85,7 +85,7 @@ namespace talvidor.Studio
             mButtonAnimator = new ButtonAnimator();
 
             mTitleText = new Frame(mMyGame);
-            mTitleText.Anchor = Anchor.TOP;
+            mTitleText.Anchor = Anchor.TOP_CENTER;
             mTitleText.Padding = 27;
             setTitleText();
             AlphaAnimation titleAnim = new AlphaAnimation();
@@ -99,7 +99,7 @@ namespace talvidor.Studio
             mTitleText.addAnimation(titleAnim, false);
 
             mHelpText = new Frame(mMyGame);
-            mHelpText.Anchor = Anchor.TOP;
+            mHelpText.Anchor = Anchor.TOP_CENTER;
             mHelpText.Padding = 13;
             setHelpText();
             mHelpText.Alpha = 0;

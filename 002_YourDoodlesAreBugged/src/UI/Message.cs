@@ -208,7 +208,7 @@ namespace talvidor.UI
                 ImageElem elem = new ImageElem ("Images/Icons", SMALL_KEY, Color.White,content);
                 elem.Scale = scale;
                 elem.addText ('\u0080'.ToString(), new Vector2 ((elem.Bounds.X/2f),20), font, 0.7f *
-                scale,Color.Black, Anchor.Center);
+                scale,Color.Black, Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "CL")
@@ -216,7 +216,7 @@ namespace talvidor.UI
                 ImageElem elem = new ImageElem ("Images/Icons", SMALL_KEY, Color.White,content);
                 elem.Scale = scale;
                 elem.addText ('\u0081'.ToString(), new Vector2 ((elem.Bounds.X/2f),20
-                ), font, 0.7f * scale, Color.Black, Anchor.Center);
+                ), font, 0.7f * scale, Color.Black, Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "CU")
@@ -224,7 +224,7 @@ namespace talvidor.UI
                 ImageElem elem = new ImageElem ("Images/Icons", SMALL_KEY, Color.White,content);
                 elem.Scale = scale;
                 elem.addText ('\u0082'.ToString(), new Vector2 ((elem.Bounds.X/2f),20), font,
-                    0.6f * scale, Color.Black, Anchor.Center);
+                    0.6f * scale, Color.Black, Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "CD")
@@ -232,7 +232,7 @@ namespace talvidor.UI
                 ImageElem elem = new ImageElem ("Images/Icons", SMALL_KEY, Color.White,content);
                 elem.Scale = scale;
                 elem.addText ('\u0083'.ToString(), new Vector2 ((elem.Bounds.X/2f),20), font,
-                    0.6f * scale, Color.Black, Anchor.Center);
+                    0.6f * scale, Color.Black, Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "ULDR")
@@ -241,13 +241,13 @@ namespace talvidor.UI
                 Color.White,content);
                 elem.Scale = scale;
                 elem.addText ('\u0080'.ToString(), new Vector2 (104,48), font, 0.7f * scale,
-                    Color.Black, Anchor.Center);
+                    Color.Black, Anchor.CENTER);
                 elem.addText ('\u0081'.ToString(), new Vector2 (22,48), font, 0.7f * scale,
-                    Color.Black, Anchor.Center);
+                    Color.Black, Anchor.CENTER);
                 elem.addText ('\u0082'.ToString(), new Vector2 (62,15), font, 0.6f * scale,
-                    Color.Black, Anchor.Center);
+                    Color.Black, Anchor.CENTER);
                 elem.addText ('\u0083'.ToString(), new Vector2 (62,47), font, 0.6f * scale,
-                    Color.Black, Anchor.Center);
+                    Color.Black, Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "WASD")
@@ -256,13 +256,13 @@ namespace talvidor.UI
                 Color.White,content);
                 elem.Scale = scale;
                 elem.addText ("D", new Vector2 (104,48), font, 0.65f * scale,
-                    Color.Black, Anchor.Center);
+                    Color.Black, Anchor.CENTER);
                 elem.addText ("A", new Vector2 (22,48), font, 0.65f * scale,
-                    Color.Black, Anchor.Center);
+                    Color.Black, Anchor.CENTER);
                 elem.addText ("W", new Vector2 (62,15), font, 0.65f * scale,
-                    Color.Black, Anchor.Center);
+                    Color.Black, Anchor.CENTER);
                 elem.addText ("S", new Vector2 (62,48), font, 0.65f * scale,
-                    Color.Black, Anchor.Center);
+                    Color.Black, Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "UD")
@@ -271,9 +271,9 @@ namespace talvidor.UI
                 DOUBLE_SMALL_KEYS,Color.White,content);
                 elem.Scale = scale;
                 elem.addText ('\u0082'.ToString(), new Vector2
-                (elem.Bounds.X/2f,15), font, 0.6f* scale, Color.Black, Anchor.Center);
+                (elem.Bounds.X/2f,15), font, 0.6f* scale, Color.Black, Anchor.CENTER);
                 elem.addText ('\u0083'.ToString(), new Vector2
-                (elem.Bounds.X/2f,47), font, 0.6f* scale, Color.Black, Anchor.Center);
+                (elem.Bounds.X/2f,47), font, 0.6f* scale, Color.Black, Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "SPACE")
@@ -281,7 +281,7 @@ namespace talvidor.UI
                 ImageElem elem = new ImageElem ("Images/Icons", LARGE_KEY,Color.White,content);
                 elem.Scale = scale;
                 elem.addText (Properties.Resources.msg_space, new Vector2(elem.Bounds.X/2f,20),font,
-                    .5f * scale, Color.Black,Anchor.Center);
+                    .5f * scale, Color.Black,Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "SHIFT")
@@ -289,7 +289,7 @@ namespace talvidor.UI
                 ImageElem elem = new ImageElem ("Images/Icons", LARGE_KEY,Color.White,content);
                 elem.Scale = scale;
                 elem.addText (Properties.Resources.msg_shift, new Vector2(elem.Bounds.X/2f,20),font,
-                    .5f * scale, Color.Black,Anchor.Center);
+                    .5f * scale, Color.Black,Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "CTRL")
@@ -297,7 +297,7 @@ namespace talvidor.UI
                 ImageElem elem = new ImageElem ("Images/Icons", MEDIUM_KEY, Color.White,content);
                 elem.Scale = scale;
                 elem.addText (Properties.Resources.msg_ctrl, new Vector2(elem.Bounds.X/2f,20),font,
-                    .5f * scale, Color.Black,Anchor.Center);
+                    .5f * scale, Color.Black,Anchor.CENTER);
                 lines.addElem (elem);
                 }
             else if (image == "PAUSE")

@@ -216,6 +216,7 @@ namespace talvidor
         {
             get { return mUserDoodle; }
         }
+        private ContentManager Content { get { return mMyGame.Content; } }
 
         protected DoodleLoader mDoodleLoader;
 
@@ -1656,7 +1657,7 @@ namespace talvidor
             mPauseButton = new UI.SideButton(UI.SideButton.Icon.PAUSE, null, mSideButtonType, UI.SideButton.Size.LARGE,
                     432, LiceGameDialog.BUTTON_COLOR_5, mMyGame);
             mMoveSideButtonsButton = new UI.SideButton(mSideButtonType == UI.SideButton.Type.LEFT ?
-                    UI.SideButton.Icon.ARROWS_RIGHT : UI.SideButton.Icon.ARROWS_LEFT,
+                    UI.SideButton.Icon.ARROW_RIGHT : UI.SideButton.Icon.ARROW_LEFT,
                     null, mSideButtonType, UI.SideButton.Size.SMALL, 492,
                     LiceGameDialog.CLOSE_BUTTON_COLOR, mMyGame);
             mWaitForButtonReleaseAfterSideButtonPosToggle = true;

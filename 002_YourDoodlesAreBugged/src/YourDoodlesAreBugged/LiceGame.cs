@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using GameLib;
-using GameLib.GameException;
 using System.Runtime.InteropServices;
 using GameLib.Input;
 using talvidor.UI;
@@ -16,8 +15,6 @@ using GameLib.IO;
 
 namespace talvidor
 {
-    public enum Phase { LEVEL_SELECT, PLAY, CREATE }
-
     public class LiceGame : GameLib.GameBase
     {
         public static System.Random sRandom = new System.Random();

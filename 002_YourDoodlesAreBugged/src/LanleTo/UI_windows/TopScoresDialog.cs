@@ -150,9 +150,9 @@ namespace talvidor.UI
             {
                 if (i == highlightIndex && i < mVisibleEntryCount)
                 {
-                    ((Text)mCurrentContent.mRankColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.EMPHASIS_COLOR;
-                    ((Text)mCurrentContent.mGamertagColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.EMPHASIS_COLOR;
-                    ((Text)mCurrentContent.mTimeColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.EMPHASIS_COLOR;
+                    ((TextElem)mCurrentContent.mRankColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.EMPHASIS_COLOR;
+                    ((TextElem)mCurrentContent.mGamertagColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.EMPHASIS_COLOR;
+                    ((TextElem)mCurrentContent.mTimeColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.EMPHASIS_COLOR;
                     if (highlightIndex != mHighlightIndex)
                     {
                         mMyGame.SoundBank.PlayCue("Button Mouse Over");
@@ -160,9 +160,9 @@ namespace talvidor.UI
                 }
                 else
                 {
-                    ((Text)mCurrentContent.mRankColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.TEXT_COLOR;
-                    ((Text)mCurrentContent.mGamertagColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.TEXT_COLOR;
-                    ((Text)mCurrentContent.mTimeColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.TEXT_COLOR;
+                    ((TextElem)mCurrentContent.mRankColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.TEXT_COLOR;
+                    ((TextElem)mCurrentContent.mGamertagColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.TEXT_COLOR;
+                    ((TextElem)mCurrentContent.mTimeColumn.getLine((i + 1) * 2).getLastText()).Color = LiceGame.TEXT_COLOR;
                 }
             }
             mHighlightIndex = highlightIndex;

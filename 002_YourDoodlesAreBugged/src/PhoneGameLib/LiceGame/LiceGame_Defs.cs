@@ -100,14 +100,21 @@ namespace talvidor
         /// <summary>
         /// Kill 1,000 bugs.
         /// </summary>
-        BUG_KILLER
+        BUG_KILLER,
+        COUNT
     }
 
+    /// <summary>
+    /// The campaign doodles, named after their titles (levelTitle_N); value = doodle number - 1.
+    /// </summary>
     //---------------------------------------------------------------------
-    public enum Background
+    public enum LiceGameDoodles
     {
-        NONE,
-        TARGET
+        HELLO_HONEY, MIND_THE_GAP, UP_AND_AWAY, IN_NO_TIME, ONE_STROKE_WONDER,
+        STAIRWAY_TO_HONEY, BUGS_IN_THE_ATTIC, RUNNING_OUT_OF_INK, EVERY_DROP_COUNTS, VENTURE_INTO_THE_UNCLEAN,
+        TO_HELL_WITH_LICE, FINGERED, RELATIVISTIC_ADVENTURE, OIL_ON_CANVAS, LOCK_AND_KEY,
+        UPSIDE_DOWN, DESTRUCTION_ON_LICE_TWINS, A_REFLECTION_OF_SOCIETY, RUSH_HOUR, HANDLE_WITH_CARE,
+        CROWD_CONTROL, MIRROR_MIRROR, THE_HOURGLASS, A_THOUSAND_AND_ONE_BUGS, TRAVEL_THROUGH_SPACE_AND_TIME
     }
 
     /// <summary>

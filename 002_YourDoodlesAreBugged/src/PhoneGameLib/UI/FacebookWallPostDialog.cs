@@ -47,14 +47,14 @@ namespace talvidor.UI
             // To ensure that every player gets the same message on Facebook, make sure the string arguments
             // below are consistent with the entries in ~/Resources/Strings.*.resx
             // 
-            mLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.EMPHASIS_COLOR, Align.Left);
+            mLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.EMPHASIS_COLOR, Align.LEFT);
             String postMsg = String.Format(Properties.Resources.facebookWallPostDialog_msg_facebookMessage,
                 levelIndex, levelName, time, rank);
             mLines.addParagraph(800, postMsg + "\n " + Properties.Resources.facebookWallPostDialog_msg_facebookMessageLink);
             mMessage = postMsg + "\n" + Properties.Resources.facebookWallPostDialog_msg_facebookMessageLink;
 
             mLines.addVertPadding(20);
-            mLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.TEXT_COLOR, Align.Center);
+            mLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.TEXT_COLOR, Align.CENTER);
             mLines.addParagraph(800, Properties.Resources.facebookWallPostDialog_msg_reallyPost);
             mLines.addVertPadding(30);
 

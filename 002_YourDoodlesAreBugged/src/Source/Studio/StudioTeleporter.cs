@@ -1,6 +1,5 @@
 using System;
 using GameLib.Animation;
-using GameLib.Extensions;
 using GameLib.IO;
 using GameLib.SafeAsset;
 using Microsoft.Xna.Framework;

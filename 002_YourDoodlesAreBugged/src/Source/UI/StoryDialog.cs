@@ -45,7 +45,7 @@ namespace talvidor.UI {
 			mStoryCueName = cueName;
 
 			if (showBadge) {
-				mLines.setTextAttributes(mMyGame.StandardFont, 0.9f, LiceGame.TEXT_COLOR, Align.CENTERED);
+				mLines.setTextAttributes(mMyGame.StandardFont, 0.9f, LiceGame.TEXT_COLOR, Align.CENTER);
 				mLines.LineKerning = 5;
 				mLines.addVertPadding(185);
 				mLines.addParagraph(700, text);
@@ -54,7 +54,7 @@ namespace talvidor.UI {
 				mLines.addBreak();
 
 			} else {
-				mLines.setTextAttributes(mMyGame.StandardFont, 0.9f, LiceGame.TEXT_COLOR, Align.LEFT_JUSTIFIED);
+				mLines.setTextAttributes(mMyGame.StandardFont, 0.9f, LiceGame.TEXT_COLOR, Align.LEFT);
 				mLines.LineKerning = 5;
 				mLines.addVertPadding(185);
 				mLines.addParagraph(550, text);

@@ -22,7 +22,7 @@ namespace talvidor.Studio
       mLines.addText(type == Type.EXPORT ? Properties.Resources.exportFileExistsDialog_msg_introPart1 : Properties.Resources.importDoodleExistsDialog_msg_introPart1);
       mLines.addBreak();
       mLines.setTextAttributes(mMyGame.StandardFont, 0.75f, LiceGame.EMPHASIS_COLOR);
-      mLines.addText(shortenFilename(name, 1000, 0.75f));
+      mLines.addText(shortenFilename(name, 1000, 0.75f, false));
       mLines.addBreak();
       mLines.setTextAttributes(mMyGame.StandardFont, 0.75f, LiceGame.TEXT_COLOR);
       mLines.addText(type == Type.EXPORT ? Properties.Resources.exportFileExistsDialog_msg_introPart2 : Properties.Resources.importDoodleExistsDialog_msg_introPart2);

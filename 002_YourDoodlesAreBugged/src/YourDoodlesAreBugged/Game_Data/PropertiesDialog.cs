@@ -61,7 +61,7 @@ namespace talvidor.Studio
     public PropertiesDialog(UserDoodle doodle, LiceGame myGame) : base(25, false, myGame, null) {
       mDoodle = doodle;
 
-      mLines.setTextAttributes(myGame.StandardFont, LiceGame.EMPHASIS_COLOR, Align.Center);
+      mLines.setTextAttributes(myGame.StandardFont, LiceGame.EMPHASIS_COLOR, Align.CENTER);
 
       // show a tiny image    
       mLines.addElem(new ImageElem(SafeTexture2D.get("Images/Pen Without Ink Window", mMyGame.Content), Doodle.LARGE_LOUSE_SOURCE_RECT, Color.White));
@@ -102,7 +102,7 @@ namespace talvidor.Studio
           msg.Append(string.Format(Properties.Resources.doodlePropertiesDialog_msg_manyTeleports, doodle.getTeleporterPairCount()));
       }
 
-      mLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.Left);
+      mLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.LEFT);
       mLines.addText(msg.ToString());
       mLines.addVertPadding ( 10 );
 
@@ -175,10 +175,10 @@ namespace talvidor.Studio
         mButtonAnimator, mMyGame);
       mClickableElems.addClickableElem(mBackgroundTypeLink);
 
-      mLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.Left);
+      mLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.LEFT);
       mLines.addText(Properties.Resources.doodlePropertiesDialog_msg_doodleBackground);
       mLines.addHorzPadding(730 - widestBackgroundTypeLabel - myGame.StandardFont.Asset.MeasureString(Properties.Resources.doodlePropertiesDialog_msg_doodleBackground).X*0.6f);
-      mLines.setTextAttributes(myGame.StandardFont, 0.5f, LiceGame.EMPHASIS_COLOR, Align.Left);
+      mLines.setTextAttributes(myGame.StandardFont, 0.5f, LiceGame.EMPHASIS_COLOR, Align.LEFT);
       mLines.addElem(mBackgroundTypeLink);
       mLines.addVertPadding(5);
 
@@ -192,7 +192,7 @@ namespace talvidor.Studio
       mLines.addText(Properties.Resources.doodlePropertiesDialog_msg_change );
       mLines.addVertPadding(25);
 
-      mLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.TEXT_COLOR, Align.Center);
+      mLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.TEXT_COLOR, Align.CENTER);
       int buttonWidth = (int)(Math.Max(mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.msg_ok).X, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.msg_cancel).X)*0.75f);
       addButton(Properties.Resources.msg_ok, 0.75f, MAIN_BUTTON_COLOR, buttonWidth, closeOK);
       mLines.addHorzPadding(20);

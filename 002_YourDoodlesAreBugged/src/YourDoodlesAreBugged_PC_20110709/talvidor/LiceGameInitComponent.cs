@@ -168,7 +168,7 @@ namespace talvidor
             mFadeColor = Color.TransparentWhite;
 
             mMessage = new TextElem(Resources.gameInit_msg_loadingGameData, mMyGame.StandardFont, LiceGame.TEXT_COLOR);
-            mMessage.setPosInfo(new Vector2(640, 360 - mMessage.Bounds.Y / 2), 0, Align.Center);
+            mMessage.setPosInfo(new Vector2(640, 360 - mMessage.Bounds.Y / 2), 0, Align.CENTER);
             mMessage.Alpha = 0;
 
             mTitleText = new LineContainer();
@@ -203,9 +203,9 @@ namespace talvidor
 
             string version = Resources._version + "s";
             mLegalText = new Frame(mMyGame);
-            mLegalText.Anchor = Anchor.Right | Anchor.Bottom;
+            mLegalText.Anchor = Anchor.BOTTOM_RIGHT;
             mLegalText.Padding = 30;
-            mLegalText.Lines.setTextAttributes(mMyGame.StandardFont, 0.5f, Color.White, Align.Center);
+            mLegalText.Lines.setTextAttributes(mMyGame.StandardFont, 0.5f, Color.White, Align.CENTER);
             mLegalText.Lines.addText(version + " - ©2011 Inkwell Studio, Your Doodles Are Bugged!, its logo and all related logos and slogans are copyright Inkwell Studio.");
             mLegalText.Lines.addBreak();
             mLegalText.Lines.addText("Launchpad is an initiative from Copperleaf Interactive. Copperleaf Interactive, its logo and slogans are copyright Copperleaf Interactive.");
@@ -215,21 +215,21 @@ namespace talvidor
             mLegalText.calcBoundsAndPositions();
 
             mBraneviaDoctorLogo = new Frame(mMyGame);
-            mBraneviaDoctorLogo.Anchor = Anchor.Left;
+            mBraneviaDoctorLogo.Anchor = Anchor.LEFT;
             mBraneviaDoctorLogo.Padding = 15;
-            mBraneviaDoctorLogo.Lines.setTextAttributes(mMyGame.StandardFont, 0.5f, Color.White, Align.Center);
+            mBraneviaDoctorLogo.Lines.setTextAttributes(mMyGame.StandardFont, 0.5f, Color.White, Align.CENTER);
             ImageElem braneviaDoctorLogoImage = new ImageElem("Images/braneviaDoctorLogoForStartScreen", Color.White, mContent);
-            braneviaDoctorLogoImage.addText("www.inkwellstudio.example", new Vector2(135, -5), mMyGame.StandardFont, 0.5f, Color.White, Anchor.Center);
+            braneviaDoctorLogoImage.addText("www.inkwellstudio.example", new Vector2(135, -5), mMyGame.StandardFont, 0.5f, Color.White, Anchor.CENTER);
             mBraneviaDoctorLogo.Lines.addElem(braneviaDoctorLogoImage);
             mBraneviaDoctorLogo.Alpha = 0;
             mBraneviaDoctorLogo.calcBoundsAndPositions();
 
             mValraLiaLogo = new Frame(mMyGame);
-            mValraLiaLogo.Anchor = Anchor.Right;
+            mValraLiaLogo.Anchor = Anchor.RIGHT;
             mValraLiaLogo.Padding = 15;
-            mValraLiaLogo.Lines.setTextAttributes(mMyGame.StandardFont, 0.5f, Color.White, Align.Center);
+            mValraLiaLogo.Lines.setTextAttributes(mMyGame.StandardFont, 0.5f, Color.White, Align.CENTER);
             braneviaDoctorLogoImage = new ImageElem("Images/Blitz 1UP Logo for Start Screen", Color.White, mContent);
-            braneviaDoctorLogoImage.addText("www.launchpad.example", new Vector2(52, -5), mMyGame.StandardFont, 0.5f, Color.White, Anchor.Center);
+            braneviaDoctorLogoImage.addText("www.launchpad.example", new Vector2(52, -5), mMyGame.StandardFont, 0.5f, Color.White, Anchor.CENTER);
             mValraLiaLogo.Lines.addElem(braneviaDoctorLogoImage);
             mValraLiaLogo.Lines.addBreak();
             mValraLiaLogo.Lines.addHorzPadding(mMyGame.StandardFont.Asset.MeasureString("www.launchpad.example").X * 0.5f);
@@ -271,7 +271,7 @@ namespace talvidor
         {
             base.Update(gameTime);
             mMouse = GameBase.getMouse();
-            if (mMainThreadAction == MainThreadAction.Nothing)
+            if (mMainThreadAction == MainThreadAction.NONE)
             {
                 if (BRANEVIA_DOCTOR_LOGO_AREA.Contains(mMouse.X, mMouse.Y))
                 {
@@ -291,7 +291,7 @@ namespace talvidor
                     ((ImageElem)mValraLiaLogo.Lines.getLine(0).getElem(0)).getText(0).getLastLine().getLastText().Color = Color.White;
                 }
             }
-            if (mDialog != null && mMainThreadAction != MainThreadAction.FadeOut)
+            if (mDialog != null && mMainThreadAction != MainThreadAction.FADE_OUT)
             {
                 mDialog.update(Keyboard.GetState(), mMouse, (float)gameTime.ElapsedGameTime.TotalSeconds);
             }
@@ -324,7 +324,7 @@ namespace talvidor
                 mLegalText.draw();
                 mBraneviaDoctorLogo.draw();
                 mValraLiaLogo.draw();
-                if (mMainThreadAction >= MainThreadAction.FadeOut)
+                if (mMainThreadAction >= MainThreadAction.FADE_OUT)
                 {
                     mMyGame.mSpriteBatch.Draw(mBackgroundDimTexture.Asset, GameLib.GameBase.SCREEN_AREA, mFadeColor);
                 }

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using GameLib.Util;
 using GameLib.IO;
 
 namespace talvidor.Studio

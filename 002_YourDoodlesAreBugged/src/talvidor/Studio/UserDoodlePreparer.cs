@@ -33,7 +33,7 @@ namespace talvidor.Studio
             mDoodle = doodle;
 
             mMessage = new Frame(myGame);
-            mMessage.Anchor = Anchor.CENTER_CENTER;
+            mMessage.Anchor = Anchor.CENTER;
             mMessage.Lines.setTextAttributes(myGame.StandardFont, LiceGame.EMPHASIS_COLOR);
             if (doodle.IsDLC)
             {

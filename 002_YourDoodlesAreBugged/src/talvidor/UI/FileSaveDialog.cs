@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using GameLib;
-using GameLib.Tools;
 using GameLib.Input;
 using GameLib.UI;
 using GameLib.SafeAsset;
@@ -154,7 +153,7 @@ namespace talvidor.UI {
                     foreach (DriveInfo drive in drives)
                         mFolders.Add(drive.Name);
                     mFolders.Sort();
-                    mParentButton.Enabled = false;
+                    ((LiceGameClickableTextElem)mParentButton).Enabled = false;
                 }
                 else
                 {
@@ -164,7 +163,7 @@ namespace talvidor.UI {
                         mFolders.Add(dirName.Substring(dirName.LastIndexOf('\\') + 1));
                     }
                     mFolders.Sort();
-                    mParentButton.Enabled = true;
+                    ((LiceGameClickableTextElem)mParentButton).Enabled = true;
                 }
             }
             catch (Exception e)
@@ -180,17 +179,17 @@ namespace talvidor.UI {
                 if (mFolders.Count > mFolderIndex + i)
                 {
                     mFolderButtons[i].Text = shortenFilename(mFolders[mFolderIndex + i], BUTTON_WIDTH, 0.6f, true);
-                    mFolderButtons[i].Enabled = true;
+                    ((LiceGameClickableTextElem)mFolderButtons[i]).Enabled = true;
                 }
                 else
                 {
                     mFolderButtons[i].Text = "-";
-                    mFolderButtons[i].Enabled = false;
+                    ((LiceGameClickableTextElem)mFolderButtons[i]).Enabled = false;
                 }
             }
-            mFolderUpButton.Enabled = (mFolderIndex > 0);
-            mFolderDownButton.Enabled = (mFolderIndex + mFolderButtons.Length < mFolders.Count);
-            mOKButton.Enabled = (mSelectedFolder != null);
+            ((LiceGameClickableTextElem)mFolderUpButton).Enabled = (mFolderIndex > 0);
+            ((LiceGameClickableTextElem)mFolderDownButton).Enabled = (mFolderIndex + mFolderButtons.Length < mFolders.Count);
+            ((LiceGameClickableTextElem)mOKButton).Enabled = (mSelectedFolder != null);
         }
 
         private void selectFolder(int index)

@@ -99,16 +99,16 @@ namespace talvidor.Studio
 			// separate Line Container for the right side of the dialog
 			//
 			mCurrentDoodleLines = new LineContainer();
-			mCurrentDoodleLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.TOP_CENTER);
+			mCurrentDoodleLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.CENTER);
 			mCurrentDoodleLines.addText( Resources.doodleBrowser_msg_currentlySelected );
 			mCurrentDoodleLines.addVertPadding(14);
 			
-			mCurrentDoodleLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.EMPHASIS_COLOR, Align.TOP_CENTER);
+			mCurrentDoodleLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.EMPHASIS_COLOR, Align.CENTER);
 			mCurrentDoodleLines.addText( "-" );
 			mDoodleName = mCurrentDoodleLines.getLastLine().getLastText();
 			mCurrentDoodleLines.addVertPadding(5);
 			
-			mCurrentDoodleLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.TOP_CENTER);
+			mCurrentDoodleLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.CENTER);
 			mCurrentDoodleLines.addText( "-" );
 			mDoodleCreator = mCurrentDoodleLines.getLastLine().getLastText();
 			mCurrentDoodleLines.addVertPadding(12);
@@ -148,7 +148,7 @@ namespace talvidor.Studio
 			
 			mCurrentDoodleLines.addVertPadding(25);
 			
-			mCurrentDoodleLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.TEXT_COLOR, Align.TOP_CENTER);
+			mCurrentDoodleLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.TEXT_COLOR, Align.CENTER);
 			addButtonForDoodle(Resources.msg_close, 0.75f, LiceGame.TEXT_COLOR, CLOSE_BUTTON_COLOR, (int) (myGame.StandardFont.Asset.MeasureString("Close").X * 2), new ClickDelegate(onClose));
 			
 			mCurrentDoodleLines.addBreak();
@@ -159,13 +159,13 @@ namespace talvidor.Studio
 			
 			// Line Container for the left side of the dialog
 			//
-			mLines.setTextAttributes(myGame.StandardFont, LiceGame.EMPHASIS_COLOR, Align.TOP_CENTER);
+			mLines.setTextAttributes(myGame.StandardFont, LiceGame.EMPHASIS_COLOR, Align.CENTER);
 			mLines.addText( Resources.doodleBrowser_title );
 			mLines.addVertPadding(15);
 			
 			int buttonWidth = (int) (myGame.StandardFont.Asset.MeasureString("MMMMMMMMMMMMMMMMMMMMMMMMM").X * 0.6f);
 			
-			mLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.TOP_LEFT);
+			mLines.setTextAttributes(myGame.StandardFont, 0.6f, LiceGame.TEXT_COLOR, Align.LEFT);
 			mLines.addHorzPadding(20);
 			mLines.addText( Resources.doodleBrowser_msg_userCreatedDoodles );
 			TextElem userCreatedDoodlesText = mLines.getLastLine().getLastText();

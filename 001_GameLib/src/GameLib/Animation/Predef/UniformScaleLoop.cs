@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using GameLib.Dispatch;
 
 namespace GameLib.Animation.Predef {
   public class UniformScaleLoop : UniformScaleAnimation {

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
-using GameLib.Dispatch;
 
 namespace GameLib.Animation.Predef {
   public class VolumeFadeIn : VolumeAnimation {

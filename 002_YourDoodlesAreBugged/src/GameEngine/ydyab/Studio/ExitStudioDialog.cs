@@ -149,7 +149,7 @@ namespace talvidor.Studio
                 }
             }
 
-            if (isAllUsed && mMyGame.SaveGame.achievementUnlocked(Achievement.CREATE_WITH_ALL_ELEMENTS))
+            if (isAllUsed && mMyGame.SaveGame.achievementUnlocked(Achievement.CREATE_WITH_ALL_ELEMENTS, 1))
             {
                 mMyGame.SaveWorker.addSaveClient(mMyGame.SaveGame);
             }

@@ -21,7 +21,7 @@ namespace talvidor.UI
             }
             else
             {
-                mMyGame.Doodle.startDoodle(mMyGame.Doodle.Index, true);
+                mMyGame.Doodle.startDoodle(mMyGame.Doodle.Index, true, false);
             }
         }
     }

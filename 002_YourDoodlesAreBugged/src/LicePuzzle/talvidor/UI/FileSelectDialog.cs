@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.IO;
-using talvidor.GameState;
 
 namespace talvidor.UI {
     public class FileSelectDialog : LiceGameDialog {
@@ -178,7 +177,7 @@ namespace talvidor.UI {
                         mFolders.Add(di.Name);
                     }
                     mFolders.Sort();
-                    mParentButton.Enabled = false;
+                    ((LiceGameClickableTextElem)mParentButton).Enabled = false;
                 }
                 else {
                     addFilenameToList(mFolders, Directory.GetDirectories(mCurrentFolder));
@@ -187,7 +186,7 @@ namespace talvidor.UI {
                         addFilenameToList(mFiles, Directory.GetFiles(mCurrentFolder, fileType));
                     }
                     mFiles.Sort();
-                    mParentButton.Enabled = true;
+                    ((LiceGameClickableTextElem)mParentButton).Enabled = true;
                 }
             }
             catch (Exception) {
@@ -206,30 +205,30 @@ namespace talvidor.UI {
             for (int i = 0; i < mFolderButtons.Length; i++) {
                 if (mFolders.Count > mFolderIndex + i) {
                     mFolderButtons[i].Text = shortenFilename(mFolders[mFolderIndex + i], BUTTON_WIDTH, .6f, true);
-                    mFolderButtons[i].Enabled = true;
+                    ((LiceGameClickableTextElem)mFolderButtons[i]).Enabled = true;
                 }
                 else {
                     mFolderButtons[i].Text = "-";
-                    mFolderButtons[i].Enabled = false;
+                    ((LiceGameClickableTextElem)mFolderButtons[i]).Enabled = false;
                 }
             }
 
-            mFolderUpButton.Enabled = mFolderIndex > 0;
-            mFolderDownButton.Enabled = mFolderIndex + mFolderButtons.Length < mFolders.Count;
+            ((LiceGameClickableTextElem)mFolderUpButton).Enabled = mFolderIndex > 0;
+            ((LiceGameClickableTextElem)mFolderDownButton).Enabled = mFolderIndex + mFolderButtons.Length < mFolders.Count;
 
             for (int i = 0; i < mFileButtons.Length; i++) {
                 if (mFiles.Count > mFileIndex + i) {
                     mFileButtons[i].Text = shortenFilename(mFiles[mFileIndex + i], BUTTON_WIDTH, .6f, true);
-                    mFileButtons[i].Enabled = true;
+                    ((LiceGameClickableTextElem)mFileButtons[i]).Enabled = true;
                 }
                 else {
                     mFileButtons[i].Text = "-";
-                    mFileButtons[i].Enabled = false;
+                    ((LiceGameClickableTextElem)mFileButtons[i]).Enabled = false;
                 }
             }
 
-            mFileUpButton.Enabled = mFileIndex > 0;
-            mFileDownButton.Enabled = mFileIndex + mFileButtons.Length < mFiles.Count;
+            ((LiceGameClickableTextElem)mFileUpButton).Enabled = mFileIndex > 0;
+            ((LiceGameClickableTextElem)mFileDownButton).Enabled = mFileIndex + mFileButtons.Length < mFiles.Count;
         }
 
         private void selectFolder(int index) {

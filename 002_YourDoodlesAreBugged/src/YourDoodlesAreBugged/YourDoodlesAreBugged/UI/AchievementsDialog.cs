@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Input;
 using GameLib.Animation;
 using GameLib.Input;
 using GameLib.UI;
-using GameLib.Util;
+using GameLib;
 using GameLib.Scene;
 using GameLib.SafeAsset;
 

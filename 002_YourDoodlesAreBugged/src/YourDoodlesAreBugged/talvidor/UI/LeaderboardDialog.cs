@@ -103,13 +103,13 @@ namespace talvidor.UI {
 			// from the leaderboards. The screen-over is always in the middle of the screen so it
 			// can be used both when browsing forwards/backwards and up/down.
 			this.mLoadingMessage = new Frame(mMyGame);
-			this.mLoadingMessage.Anchor = Anchor.CENTER_CENTER;
+			this.mLoadingMessage.Anchor = Anchor.CENTER;
 			this.mLoadingMessage.Background = LiceGameDialog.createBackground(25, mMyGame);
 			this.mLoadingMessage.Lines.setTextAttributes(mMyGame.StandardFont, LiceGame.TEXT_COLOR);
 			this.mLoadingMessage.Lines.addText(new string[] {
 							Resources.leaderboardDialog_msg_loading});
 			this.mLoadingMessage.calcBoundsAndPositions();
-			GenericAnimation pulseAnimation = new UniformScaleLoop(((UniformScaleAnimationTarget)(this.mLoadingMessage.Lines.getLastLine().getLastText())), 1f, 0.9f, 1f, 0.75f);
+			AnimationBase pulseAnimation = new UniformScaleLoop(((UniformScaleAnimationTarget)(this.mLoadingMessage.Lines.getLastLine().getLastText())), 1f, 0.9f, 1f, 0.75f);
 			pulseAnimation.Loop = true;
 			pulseAnimation.start();
 			this.mLoadingMessage.addAnimation(pulseAnimation, true);
@@ -155,7 +155,7 @@ namespace talvidor.UI {
 			this.mCloseCtrl.updatePos();
 			this.mUpDownCtrl.setPos(new Vector2(this.Background.Destination.X + 20, (590 - this.mUpDownCtrl.Bounds.Y) + this.mCloseButton.Bounds.Y));
 			this.mPleaseWaitMessage = new Frame(mMyGame);
-			this.mPleaseWaitMessage.Anchor = Anchor.CENTER_CENTER;
+			this.mPleaseWaitMessage.Anchor = Anchor.CENTER;
 			this.mPleaseWaitMessage.Background = LiceGameDialog.createBackground(15, mMyGame);
 			this.mPleaseWaitMessage.Lines.setTextAttributes(myGame.StandardFont, LiceGame.EMPHASIS_COLOR, Align.CENTER);
 			this.mPleaseWaitMessage.Lines.addText(new string[] {

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using GameLib;
-using GameLib.Interface;
 using GameLib.IO;
 using GameLib.Input;
 

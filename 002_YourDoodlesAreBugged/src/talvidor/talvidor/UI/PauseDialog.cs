@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using GameLib.Input;
 using GameLib.UI;
-using GameLib.Util;
 
 namespace talvidor.UI
 {

@@ -7,7 +7,6 @@ using GameLib.UI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using talvidor.GameState;
 
 namespace talvidor.UI {
 
@@ -46,7 +45,7 @@ namespace talvidor.UI {
         protected static Particle2DSourceList sParticleSources;
 
         public LiceGameDialog(int backgroundPadding, bool startInDimState, LiceGame myGame,
-            ChoiceProcessorDelegate choiceDelegate)
+            ChoiceProcessorDelegate choiceDelegate = null)
             : base("Dialog Select", myGame) {
 
             mMyGame = myGame;
@@ -164,6 +163,8 @@ namespace talvidor.UI {
             }
         }
 
+        protected void choiceSelected(int choice) { choiceSelected(choice, true); }
+
         protected LiceGameClickableTextElem addButton(string text, float size, Color buttonColor,
             ClickDelegate clickDelegate) {
             return addButton(text, size, buttonColor, null, clickDelegate);
@@ -212,7 +213,7 @@ namespace talvidor.UI {
         }
 
         protected void processKeyboardInputField(TextElem inputElem, int maxLen,
-            KeyboadInputCheckDelegate inputCheck) {
+            KeyboadInputCheckDelegate inputCheck = null) {
 
             string keyboardString = mMyGame.KeyboardFilter.GetText();
 

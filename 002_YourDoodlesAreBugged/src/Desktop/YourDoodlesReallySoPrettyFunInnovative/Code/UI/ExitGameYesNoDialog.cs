@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework.Audio;
 using talvidor.Studio;
-using talvidor.UI.Study;
 
 namespace talvidor.UI
 {
