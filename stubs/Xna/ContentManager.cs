@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using Microsoft.Xna.Framework.Graphics;
 using Bitmap = System.Drawing.Bitmap;
 
@@ -12,8 +11,8 @@ namespace Microsoft.Xna.Framework.Content {
         public ContentLoadException(string message, Exception innerException) : base(message, innerException) { }
     }
 
-    // Texture2D and Color[] (row-major pixels) come from <name>.png; byte[][] from <name>.arrays.gz, a gzip stream of
-    // int32 LE count N, then N times (int32 LE length, bytes). SpriteFont and Effect need no file; Model cannot be loaded.
+    // Texture2D and Color[] (row-major pixels) come from <name>.png; byte[][] from <name>.arrays: int32 LE count N, then
+    // N times (int32 LE length L, int32 LE stored count S, S bytes): the first S bytes of the array, the other L - S zero. SpriteFont and Effect need no file; Model cannot be loaded.
     public class ContentManager : IDisposable {
         private Dictionary<string, object> mAssets = new Dictionary<string, object>();
 
@@ -43,18 +42,18 @@ namespace Microsoft.Xna.Framework.Content {
                 return new Effect(null);
             }
             string path = Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, RootDirectory), assetName);
-            path += type == typeof(byte[][]) ? ".arrays.gz" : ".png";
+            path += type == typeof(byte[][]) ? ".arrays" : ".png";
             if ((type != typeof(Texture2D) && type != typeof(Color[]) && type != typeof(byte[][])) || !File.Exists(path)) {
                 throw new ContentLoadException("Error loading \"" + assetName + "\". File not found.");
             }
             try {
                 if (type == typeof(byte[][])) {
-                    using (BinaryReader reader = new BinaryReader(new GZipStream(File.OpenRead(path), CompressionMode.Decompress))) {
+                    using (BinaryReader reader = new BinaryReader(File.OpenRead(path))) {
                         byte[][] arrays = new byte[reader.ReadInt32()][];
                         for (int i = 0; i < arrays.Length; i++) {
-                            int length = reader.ReadInt32();
-                            arrays[i] = reader.ReadBytes(length);
-                            if (arrays[i].Length != length) {
+                            arrays[i] = new byte[reader.ReadInt32()];
+                            int stored = reader.ReadInt32();
+                            if (reader.Read(arrays[i], 0, stored) != stored) {
                                 throw new EndOfStreamException();
                             }
                         }

@@ -38,7 +38,7 @@ namespace GameLib
         private static extern int SendMessage(IntPtr hWnd, uint uMsg, int wParam, int lParam);
 
         [DllImport("shell32.dll")]
-        private static extern int SHGetKnownFolderPath([MarshalAs(UnmanagedType.LPStruct)]ref Guid rfid,
+        private static extern int SHGetKnownFolderPath(ref Guid rfid,
                                                        int dwFlags,
                                                        int hToken,
                                                        [Out] out IntPtr path);

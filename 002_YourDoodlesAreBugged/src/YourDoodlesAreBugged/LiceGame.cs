@@ -331,7 +331,7 @@ namespace talvidor
 
                 case Phase.PLAY:
 
-                    if (previousPhase == Phase.LEVEL_SELECT)
+                    if (previousPhase == Phase.START)
                     {
                         mDoodle.startDoodle(1, false, true);
                     }

@@ -271,7 +271,7 @@ namespace talvidor
         {
             base.Update(gameTime);
             mMouse = GameBase.getMouse();
-            if (mMainThreadAction == MainThreadAction.NONE)
+            if (mMainThreadAction == MainThreadAction.DETECT_PLAYER)
             {
                 if (BRANEVIA_DOCTOR_LOGO_AREA.Contains(mMouse.X, mMouse.Y))
                 {

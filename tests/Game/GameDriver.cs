@@ -1,0 +1,129 @@
+// Test helper: starts a real LiceGame as Program.Main does (Steam stand-in, windowed) in a temporary HOME and
+// steps it frame by frame through the XNA stand-in's internal hook, feeding keys and mouse clicks.
+using System;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using talvidor;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests.Game
+{
+    public class GameDriver : IDisposable
+    {
+        private static readonly TimeSpan FRAME = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+
+        public readonly string mHome;
+        public LiceGame mGame;
+        private MouseState mMouse;
+
+        public GameDriver() : this(newHome())
+        {
+        }
+
+        // A second driver on the same home is a restart of the game with the files the first one saved.
+        public GameDriver(string home)
+        {
+            mHome = home;
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", Path.Combine(home, "steam"));
+            Program.sFullScreen = false;
+            Assert.False(Program.steam_restartAppIfNecessary(0));
+            Assert.True(Program.steam_init());
+            Program.ach_init();
+            Program.lead_init();
+            mGame = new LiceGame();
+            mMouse = new MouseState(640, 360, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+            Mouse.sState = mMouse;
+            step(1);
+            mGame.IsActive = true;
+        }
+
+        public static string newHome()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "ydab-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            return home;
+        }
+
+        public string SaveFolder
+        {
+            get { return Path.Combine(mHome, "Saved Games", "Your Doodles Are Bugged"); }
+        }
+
+        public void step(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                mGame.RunFrame(FRAME);
+                System.Threading.Thread.Sleep(2);   // the game loads on a thread in real time
+            }
+        }
+
+        // Steps until the condition holds; fails after the given number of game seconds.
+        public void waitFor(Func<bool> condition, float seconds, string what)
+        {
+            for (int i = 0; i < seconds * 60; i++)
+            {
+                if (condition())
+                {
+                    return;
+                }
+                step(1);
+            }
+            Assert.True(condition(), "timed out waiting for " + what);
+        }
+
+        public void press(Keys key)
+        {
+            Keyboard.setKey(key, true);
+            step(1);
+            Keyboard.setKey(key, false);
+            step(1);
+        }
+
+        public void moveMouse(int x, int y)
+        {
+            mMouse = new MouseState(x, y, mMouse.ScrollWheelValue, mMouse.LeftButton, ButtonState.Released, mMouse.RightButton, ButtonState.Released, ButtonState.Released);
+            Mouse.sState = mMouse;
+            step(1);
+        }
+
+        public void setButtons(ButtonState left, ButtonState right)
+        {
+            mMouse = new MouseState(mMouse.X, mMouse.Y, mMouse.ScrollWheelValue, left, ButtonState.Released, right, ButtonState.Released, ButtonState.Released);
+            Mouse.sState = mMouse;
+            step(1);
+        }
+
+        public void click(int x, int y)
+        {
+            moveMouse(x, y);
+            setButtons(ButtonState.Pressed, ButtonState.Released);
+            setButtons(ButtonState.Released, ButtonState.Released);
+        }
+
+        // From the start screen of a first run to doodle 1 being played.
+        public void startFirstDoodle()
+        {
+            waitFor(() => { press(Keys.Enter); return mGame.Phase == Phase.PLAY && mGame.Doodle.CurrentState == Doodle.State.PLAY; }, 60, "doodle 1 in play");
+        }
+
+        // Ends the game's threads (the doodle loader, then the save worker after the queued saves) as its exit does.
+        public void Dispose()
+        {
+            mGame.exitGame();
+            step(60);
+            while (mGame.SaveWorker.isSavingActive())
+            {
+                System.Threading.Thread.Sleep(10);
+            }
+            mGame.Dispose();
+            Program.steam_shutdown();
+            Program.ach_cleanup();
+            Program.lead_cleanup();
+        }
+    }
+}
