@@ -1,10 +1,15 @@
 // Test helper: starts a real LiceGame as Program.Main does (Steam stand-in, windowed) in a temporary HOME and
 // steps it frame by frame through the XNA stand-in's internal hook, feeding keys and mouse clicks.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using GameLib.UI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using talvidor;
+using talvidor.Properties;
+using talvidor.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +39,7 @@ namespace Tests.Game
             Assert.True(Program.steam_init());
             Program.ach_init();
             Program.lead_init();
+            forgetRecycledLice();
             mGame = new LiceGame();
             mMouse = new MouseState(640, 360, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
             Mouse.sState = mMouse;
@@ -108,7 +114,16 @@ namespace Tests.Game
         // From the start screen of a first run to doodle 1 being played.
         public void startFirstDoodle()
         {
-            waitFor(() => { press(Keys.Enter); return mGame.Phase == Phase.PLAY && mGame.Doodle.CurrentState == Doodle.State.PLAY; }, 60, "doodle 1 in play");
+            waitFor(() =>
+            {
+                press(Keys.Enter);
+                if (mGame.Language == Language.NONE && startLanguageDialog() != null)
+                {
+                    clickButton(startLanguageDialog(), Resources.languageDialog_msg_english);
+                    moveMouse(640, 360);
+                }
+                return mGame.Phase == Phase.PLAY && mGame.Doodle.CurrentState == Doodle.State.PLAY;
+            }, 60, "doodle 1 in play");
         }
 
         // Ends the game's threads (the doodle loader, then the save worker after the queued saves) as its exit does.
@@ -124,6 +139,37 @@ namespace Tests.Game
             Program.steam_shutdown();
             Program.ach_cleanup();
             Program.lead_cleanup();
+        }
+
+        // The language dialog of the start screen, shown while no language is saved (null until shown).
+        public Dialog2DBase startLanguageDialog()
+        {
+            return (Dialog2DBase)typeof(LiceGameInitComponent).GetField("mDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mGame.GameInitComponent);
+        }
+
+        // Clicks the dialog's button that shows the given text.
+        public void clickButton(Dialog2DBase dialog, string text)
+        {
+            ClickableElemManager elems = (ClickableElemManager)typeof(Dialog2DBase).GetField("mClickableElems", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            for (IEnumerator<IClickableElem> e = elems.getElems(); e.MoveNext(); )
+            {
+                ClickableTextElem button = e.Current as ClickableTextElem;
+                if (button != null && button.Text == text)
+                {
+                    click((int)button.Pos.X, (int)button.Pos.Y);
+                    return;
+                }
+            }
+            Assert.True(false, "no button " + text);
+        }
+
+        // Louse recycles its lice in statics, bound to the game that made them: a restarted game starts without any.
+        private static void forgetRecycledLice()
+        {
+            foreach (string name in new string[] { "sActiveLice", "sInactiveLice" })
+            {
+                ((System.Collections.IList)typeof(Louse).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            }
         }
     }
 }

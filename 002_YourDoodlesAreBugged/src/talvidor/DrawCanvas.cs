@@ -262,7 +262,7 @@ namespace talvidor
                 if (mInk[i].A != 0)
                 {
                     mInkOnScreen++;
-                    if (before[i].A == 0 && mDoodle.isLouse(i))
+                    if (before[i].A == 0 && mDoodle.isLouse(i) && !mMyGame.isPaused())
                     {
                         Point p = DoodleBase.indexToPos(i);
                         mDoodle.paintOverLouse(p.X, p.Y);
@@ -333,6 +333,10 @@ namespace talvidor
                         if (mDoodle.isLouse(i))
                         {
                             mDoodle.paintOverLouse(x, y);
+                            if (mMyGame.isPaused())
+                            {
+                                return false;   // the paint-over warning is up: one at a time
+                            }
                         }
                     }
                 }

@@ -648,7 +648,7 @@ namespace talvidor
         /// <param name="index">The level's index.</param>
         public void setAllBugsRescued(int index)
         {
-            if (index > 0)
+            if (index > 0 && index <= mAllBugsRescued.Length)
                 mAllBugsRescued[index - 1] = true;
         }
 

@@ -55,7 +55,7 @@ namespace GameLib.UI
 				}
 			}
 			
-			if (mLeftMouseButton.isTriggered(mouse, elapsedSeconds) && mAllowClicks && elemUnderMouse != null) {
+			if (mAllowClicks && elemUnderMouse != null && mLeftMouseButton.isTriggered(mouse, elapsedSeconds)) {
 				mAllowClicks = false;
 				elemUnderMouse.click();
 			}

@@ -417,7 +417,7 @@ namespace talvidor.Studio
         filename = mBackgroundImageName;
 
         // strip path if necessary
-        var pathStart = filename.LastIndexOf('\\');
+        var pathStart = filename.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
         if (pathStart > -1)
           filename = filename.Substring(pathStart + 1);
 

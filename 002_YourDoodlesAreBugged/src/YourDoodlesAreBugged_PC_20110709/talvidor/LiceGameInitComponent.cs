@@ -352,17 +352,17 @@ namespace talvidor
             {
                 if (mLeftMouseButton.isTriggered(mouse, elapsedSeconds))
                 {
-                    Process.Start("http://www.inkwellstudio.example/");
+                    try { Process.Start("http://www.inkwellstudio.example/"); } catch { }
                 }
             }
             else if (BLITZ_1UP_LOGO_AREA.Contains(mouse.X, mouse.Y))
             {
                 if (mLeftMouseButton.isTriggered(mouse, elapsedSeconds))
                 {
-                    Process.Start("http://www.launchpad.example/");
+                    try { Process.Start("http://www.launchpad.example/"); } catch { }
                 }
             }
-            else if (((LiceGame)mMyGame).Language == Language.ENGLISH)
+            else if (((LiceGame)mMyGame).Language == Language.NONE)
             {
                 if (mLeftMouseButton.isTriggered(mouse, elapsedSeconds) || mRightMouseButton.isTriggered(mouse, elapsedSeconds) || mEnterKey.isTriggered(keyboard, elapsedSeconds))
                 {

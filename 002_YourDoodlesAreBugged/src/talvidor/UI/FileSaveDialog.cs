@@ -160,7 +160,7 @@ namespace talvidor.UI {
                     String[] directories = Directory.GetDirectories(mSelectedFolder);
                     foreach (String dirName in directories)
                     {
-                        mFolders.Add(dirName.Substring(dirName.LastIndexOf('\\') + 1));
+                        mFolders.Add(dirName.Substring(dirName.LastIndexOf(Path.DirectorySeparatorChar) + 1));
                     }
                     mFolders.Sort();
                     ((LiceGameClickableTextElem)mParentButton).Enabled = true;
@@ -201,7 +201,7 @@ namespace talvidor.UI {
                 else if (mSelectedFolder.EndsWith("\\"))
                     mSelectedFolder += mFolders[mFolderIndex + index];
                 else
-                    mSelectedFolder += '\\' + mFolders[mFolderIndex + index];
+                    mSelectedFolder = Path.Combine(mSelectedFolder, mFolders[mFolderIndex + index]);
                 mCurrentFolderElem.Text = shortenFilename(mSelectedFolder,
                                 BUTTON_WIDTH - (int)(MyGame.StandardFont.Asset.MeasureString(Properties.Resources.fileSaveDialog_msg_current + " ").X * 0.6f)
                                 , 0.6f, false);

@@ -758,7 +758,7 @@ namespace talvidor.Studio
 		{
 			mMyGame.SoundBank.PlayCue("Dialog Select");
 			mClickableElems.AllowClicks = true;
-			Process.Start(Resources.doodleBrowser_msg_onlineDoodleLibraryUrl);
+			try { Process.Start(Resources.doodleBrowser_msg_onlineDoodleLibraryUrl); } catch (Exception) { }
 		}
 		
 		private void onSelectDoodle0 ()

@@ -197,7 +197,7 @@ namespace talvidor.UI {
 
         private void addFilenameToList(List<string> list, string[] fullFileNames) {
             foreach (string f in fullFileNames) {
-                list.Add(f.Substring(f.LastIndexOf('\\') + 1));
+                list.Add(f.Substring(f.LastIndexOf(Path.DirectorySeparatorChar) + 1));
             }
         }
 
@@ -241,7 +241,7 @@ namespace talvidor.UI {
                     mCurrentFolder += mFolders[mFolderIndex + index];
                 }
                 else {
-                    mCurrentFolder += '\\' + mFolders[mFolderIndex + index];
+                    mCurrentFolder = Path.Combine(mCurrentFolder, mFolders[mFolderIndex + index]);
                 }
 
                 mCurrentFolderElem.Text = shortenFilename(mCurrentFolder, 
@@ -263,7 +263,7 @@ namespace talvidor.UI {
                     mSelectedFile = mCurrentFolder + mFiles[mFileIndex + index];
                 }
                 else {
-                    mSelectedFile = mCurrentFolder + '\\' + mFiles[mFileIndex + index];
+                    mSelectedFile = Path.Combine(mCurrentFolder, mFiles[mFileIndex + index]);
                 }
                 choiceSelected((int)Choice.SELECT, true);
             }

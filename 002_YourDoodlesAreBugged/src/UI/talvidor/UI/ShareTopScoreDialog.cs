@@ -129,6 +129,8 @@ namespace talvidor.UI
         /// </summary>
         protected override void processChoice()
         {
+            try
+            {
             switch ((Choice)mChoice)
             {
                 case (ShareTopScoreDialog.Choice.EMAIL):
@@ -148,6 +150,10 @@ namespace talvidor.UI
                         "&url=" + Util.urlEncodeToUTF8("http://short.example/doodles") +
                         "&counturl=" + Util.urlEncodeToUTF8("http://www.games.example/doodles"));
                     break;
+            }
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
             }
         }
 
