@@ -150,17 +150,47 @@ namespace Tests.Game
         // Clicks the dialog's button that shows the given text.
         public void clickButton(Dialog2DBase dialog, string text)
         {
-            ClickableElemManager elems = (ClickableElemManager)typeof(Dialog2DBase).GetField("mClickableElems", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
-            for (IEnumerator<IClickableElem> e = elems.getElems(); e.MoveNext(); )
+            ClickableTextElem button = findButton(dialog, text);
+            Assert.True(button != null, "no button " + text);
+            click((int)button.Pos.X, (int)button.Pos.Y);
+        }
+
+        // The current dialog's enabled button that shows the given text, once the dialog takes clicks; else null.
+        public ClickableTextElem findButton(string text)
+        {
+            Dialog2DBase dialog = mGame.Dialogs.getCurrent() as Dialog2DBase;
+            if (dialog == null || !(bool)typeof(ClickableElemManager).GetField("mAllowClicks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(clickableElems(dialog)))
+            {
+                return null;
+            }
+            ClickableTextElem button = findButton(dialog, text);
+            return button != null && button.Enabled ? button : null;
+        }
+
+        // Waits until the current dialog takes clicks on the button that shows the given text, then clicks it.
+        public void clickButton(string text)
+        {
+            ClickableTextElem button = null;
+            waitFor(() => (button = findButton(text)) != null, 5, "the button " + text);
+            click((int)button.Pos.X, (int)button.Pos.Y);
+        }
+
+        private static ClickableTextElem findButton(Dialog2DBase dialog, string text)
+        {
+            for (IEnumerator<IClickableElem> e = clickableElems(dialog).getElems(); e.MoveNext(); )
             {
                 ClickableTextElem button = e.Current as ClickableTextElem;
                 if (button != null && button.Text == text)
                 {
-                    click((int)button.Pos.X, (int)button.Pos.Y);
-                    return;
+                    return button;
                 }
             }
-            Assert.True(false, "no button " + text);
+            return null;
+        }
+
+        private static ClickableElemManager clickableElems(Dialog2DBase dialog)
+        {
+            return (ClickableElemManager)typeof(Dialog2DBase).GetField("mClickableElems", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
         }
 
         // Louse recycles its lice in statics, bound to the game that made them: a restarted game starts without any.

@@ -80,34 +80,8 @@ namespace Tests.Game
         // Clicks the button with this text on the top dialog once it takes clicks.
         private static void clickButton(GameDriver game, string text)
         {
-            ClickableTextElem button = null;
-            game.waitFor(() => (button = findButton(game, text)) != null, 5, "the button " + text);
-            game.click((int)button.RoundedPos.X, (int)button.RoundedPos.Y);
+            game.clickButton(text);
             game.moveMouse(640, 650);
-        }
-
-        private static ClickableTextElem findButton(GameDriver game, string text)
-        {
-            object dialog = game.mGame.Dialogs.getCurrent();
-            if (dialog == null)
-            {
-                return null;
-            }
-            ClickableElemManager manager = (ClickableElemManager)typeof(Dialog2DBase).GetField("mClickableElems", PRIVATE).GetValue(dialog);
-            if (!(bool)typeof(ClickableElemManager).GetField("mAllowClicks", PRIVATE).GetValue(manager))
-            {
-                return null;
-            }
-            IEnumerator<IClickableElem> elems = manager.getElems();
-            while (elems.MoveNext())
-            {
-                ClickableTextElem button = elems.Current as ClickableTextElem;
-                if (button != null && button.Text == text)
-                {
-                    return button;
-                }
-            }
-            return null;
         }
 
         private static void waitForDialog<T>(GameDriver game)

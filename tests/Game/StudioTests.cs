@@ -70,7 +70,7 @@ namespace Tests.Game
 
         private static DoodleBrowser waitForBrowser(GameDriver game)
         {
-            game.waitFor(() => game.mGame.Dialogs.getCurrent() is DoodleBrowser && findButton(game, R.msg_close) != null && !((DoodleBrowser)game.mGame.Dialogs.getCurrent()).ShowAnimation.isRunning(), 10, "the doodle browser");
+            game.waitFor(() => game.mGame.Dialogs.getCurrent() is DoodleBrowser && game.findButton(R.msg_close) != null && !((DoodleBrowser)game.mGame.Dialogs.getCurrent()).ShowAnimation.isRunning(), 10, "the doodle browser");
             game.step(2);
             return (DoodleBrowser)game.mGame.Dialogs.getCurrent();
         }
@@ -78,30 +78,8 @@ namespace Tests.Game
         // Clicks the enabled button with this text on the top dialog, once that dialog takes clicks.
         private static void clickButton(GameDriver game, string text)
         {
-            ClickableTextElem button = null;
-            game.waitFor(() => (button = findButton(game, text)) != null, 5, "a button " + text);
-            game.click((int)button.Pos.X, (int)button.Pos.Y);
+            game.clickButton(text);
             game.step(2);
-        }
-
-        private static ClickableTextElem findButton(GameDriver game, string text)
-        {
-            object dialog = game.mGame.Dialogs.getCurrent();
-            ClickableElemManager manager = dialog == null ? null : (ClickableElemManager)field(dialog, typeof(Dialog2DBase), "mClickableElems");
-            if (manager == null || !(bool)field(manager, typeof(ClickableElemManager), "mAllowClicks"))
-            {
-                return null;
-            }
-            IEnumerator<IClickableElem> elems = manager.getElems();
-            while (elems.MoveNext())
-            {
-                ClickableTextElem button = elems.Current as ClickableTextElem;
-                if (button != null && button.Enabled && button.Text == text)
-                {
-                    return button;
-                }
-            }
-            return null;
         }
 
         private static bool idle(GameDriver game)
@@ -272,7 +250,7 @@ namespace Tests.Game
                 save(game);
                 exitStudio(game, null);
                 DoodleBrowser browser = waitForBrowser(game);
-                Assert.NotNull(findButton(game, doodle.DoodleName));
+                Assert.NotNull(game.findButton(doodle.DoodleName));
                 Assert.Equal(string.Format(R.doodleBrowser_msg_record, TopScoresDialog.timeToText(TimeSpan.FromSeconds(83)), "Tester"), ((TextElem)field(browser, typeof(DoodleBrowser), "mDoodleRecord")).Text);
                 Texture2D frame = ((global::GameLib.SafeAsset.SafeTexture2D)field(browser, typeof(DoodleBrowser), "mThumbnailTexture")).Asset;
                 Color[] thumbnail = new Color[320 * 180];
@@ -443,10 +421,10 @@ namespace Tests.Game
                 import(game, folder, "My Doodle.ydab.zip", null);
                 Assert.Equal(describe(new UserDoodle(guid, false, game.mGame)), made);
                 Assert.True(game.mGame.SaveGame.isAchievementUnlocked((int)Achievement.IMPORT_DOODLE));
-                Assert.NotNull(findButton(game, "My Doodle " + '\u0085'));
-                Assert.Null(findButton(game, R.doodleBrowser_msg_play));
-                Assert.Null(findButton(game, R.doodleBrowser_msg_edit));
-                Assert.NotNull(findButton(game, R.doodleBrowser_msg_delete));
+                Assert.NotNull(game.findButton("My Doodle " + '\u0085'));
+                Assert.Null(game.findButton(R.doodleBrowser_msg_play));
+                Assert.Null(game.findButton(R.doodleBrowser_msg_edit));
+                Assert.NotNull(game.findButton(R.doodleBrowser_msg_delete));
                 import(game, folder, "My Doodle.ydab.zip", R.importDoodleExistsDialog_msg_keepBoth);
                 Assert.Equal(2, Directory.GetFiles(game.SaveFolder, "UserDoodle_*.sav").Length);
                 Assert.Equal(2, game.mGame.DoodleTOC.Count);
@@ -493,7 +471,7 @@ namespace Tests.Game
                 waitForBrowser(game);
                 Assert.False(File.Exists(savFile(game, made.Guid)));
                 Assert.Equal(0, game.mGame.DoodleTOC.Count);
-                Assert.Null(findButton(game, made.DoodleName));
+                Assert.Null(game.findButton(made.DoodleName));
             }
         }
 
@@ -639,7 +617,7 @@ namespace Tests.Game
         private static void openProperties(GameDriver game)
         {
             clickSideButton(game, PROPERTIES);
-            game.waitFor(() => game.mGame.Dialogs.getCurrent() is PropertiesDialog && findButton(game, R.msg_ok) != null, 5, "the properties");
+            game.waitFor(() => game.mGame.Dialogs.getCurrent() is PropertiesDialog && game.findButton(R.msg_ok) != null, 5, "the properties");
         }
 
         // Picks the background through the properties' background field, its dialog and the file dialog.
@@ -651,7 +629,7 @@ namespace Tests.Game
             game.click(background.Center.X, background.Center.Y);
             clickButton(game, R.doodleBackgroundDialog_msg_loadFile);
             clickButton(game, Path.GetFileName(file));
-            game.waitFor(() => findButton(game, R.msg_ok) != null, 5, "the properties");
+            game.waitFor(() => game.findButton(R.msg_ok) != null, 5, "the properties");
             TextElem[] texts = (TextElem[])field(game.mGame.Dialogs.getCurrent(), typeof(PropertiesDialog), "mTextElems");
             Assert.Equal(Path.GetFileName(file), texts[texts.Length - 1].Text);
         }
@@ -734,12 +712,12 @@ namespace Tests.Game
             {
                 UserDoodle doodle = newDoodle(game);
                 clickSideButton(game, PLAY);
-                game.waitFor(() => findButton(game, R.msg_ok) != null, 5, "the no-honey warning");
+                game.waitFor(() => game.findButton(R.msg_ok) != null, 5, "the no-honey warning");
                 clickButton(game, R.msg_ok);
                 game.waitFor(() => idle(game), 5, "the studio");
                 addFromPalette(game, 0, false, honeyPot());
                 clickSideButton(game, PLAY);
-                game.waitFor(() => findButton(game, R.msg_ok) != null, 5, "the too-few-bugs warning");
+                game.waitFor(() => game.findButton(R.msg_ok) != null, 5, "the too-few-bugs warning");
                 Assert.IsType<LiceGameConfirmDialog>(game.mGame.Dialogs.getCurrent());
                 clickButton(game, R.msg_ok);
                 game.waitFor(() => idle(game), 5, "the studio");
@@ -809,7 +787,7 @@ namespace Tests.Game
                 clickButton(game, R.msg_close);
                 game.waitFor(() => idle(game), 5, "the studio");
                 clickSideButton(game, HELP);
-                game.waitFor(() => findButton(game, R.msg_close) != null, 5, "the help");
+                game.waitFor(() => game.findButton(R.msg_close) != null, 5, "the help");
                 game.press(Keys.Escape);
                 game.waitFor(() => idle(game), 5, "the studio");
             }
@@ -852,7 +830,7 @@ namespace Tests.Game
                 clickSideButton(game, ARROW);
                 Assert.Equal(720 - 54, sideButton(game, HELP).Y);
                 clickSideButton(game, HELP);
-                game.waitFor(() => findButton(game, R.msg_close) != null, 5, "the help");
+                game.waitFor(() => game.findButton(R.msg_close) != null, 5, "the help");
                 clickButton(game, R.msg_close);
                 game.waitFor(() => idle(game), 5, "the studio");
                 clickSideButton(game, ARROW);
