@@ -111,6 +111,27 @@ namespace Tests.Game
             setButtons(ButtonState.Released, ButtonState.Released);
         }
 
+        // A home whose saved game has doodles 1..count complete, saved by the game itself after a first run.
+        public static string homeWithDoodlesComplete(int count)
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                game.startFirstDoodle();
+                for (int i = 1; i <= count; i++)
+                {
+                    game.mGame.SaveGame.setLevelComplete(i);
+                }
+                game.mGame.SaveWorker.addSaveClient(game.mGame.SaveGame);
+                return game.mHome;
+            }
+        }
+
+        // From the start screen of a player with progress to the level-select map.
+        public void toLevelSelect()
+        {
+            waitFor(() => { press(Keys.Enter); return mGame.Phase == Phase.LEVEL_SELECT; }, 60, "the level select");
+        }
+
         // From the start screen of a first run to doodle 1 being played.
         public void startFirstDoodle()
         {

@@ -21,24 +21,10 @@ namespace Tests.Game
         }
 
         // A saved game made by the game itself: a first run that marks doodles 1..count complete and saves.
-        private static string savedGameWithDoodlesComplete(int count)
-        {
-            using (GameDriver game = new GameDriver())
-            {
-                game.startFirstDoodle();
-                for (int i = 1; i <= count; i++)
-                {
-                    game.mGame.SaveGame.setLevelComplete(i);
-                }
-                game.mGame.SaveWorker.addSaveClient(game.mGame.SaveGame);
-                return game.mHome;
-            }
-        }
-
         private static GameDriver openMap(int doodlesComplete)
         {
-            GameDriver game = new GameDriver(savedGameWithDoodlesComplete(doodlesComplete));
-            game.waitFor(() => { game.press(Keys.Enter); return game.mGame.Phase == Phase.LEVEL_SELECT; }, 60, "the level select");
+            GameDriver game = new GameDriver(GameDriver.homeWithDoodlesComplete(doodlesComplete));
+            game.toLevelSelect();
             return game;
         }
 

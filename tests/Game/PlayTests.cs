@@ -23,22 +23,12 @@ namespace Tests.Game
         // A game whose saved game has doodles 1..levels complete, started up to the level select.
         private static GameDriver atLevelSelect(int levels)
         {
-            string home = GameDriver.newHome();
-            using (GameDriver game = new GameDriver(home))
-            {
-                game.startFirstDoodle();
-                for (int i = 1; i <= levels; i++)
-                {
-                    game.mGame.SaveGame.setLevelComplete(i);
-                }
-                game.mGame.SaveWorker.addSaveClient(game.mGame.SaveGame);
-            }
-            return toLevelSelect(new GameDriver(home));
+            return toLevelSelect(new GameDriver(GameDriver.homeWithDoodlesComplete(levels)));
         }
 
         private static GameDriver toLevelSelect(GameDriver game)
         {
-            game.waitFor(() => { game.press(Keys.Enter); return game.mGame.Phase == Phase.LEVEL_SELECT; }, 60, "the level select");
+            game.toLevelSelect();
             game.step(60);
             return game;
         }

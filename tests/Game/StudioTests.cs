@@ -38,16 +38,7 @@ namespace Tests.Game
             string home;
             if (!sHomes.TryGetValue(levels, out home))
             {
-                using (GameDriver game = new GameDriver())
-                {
-                    game.startFirstDoodle();
-                    for (int i = 1; i <= levels; i++)
-                    {
-                        game.mGame.SaveGame.setLevelComplete(i);
-                    }
-                    game.mGame.SaveWorker.addSaveClient(game.mGame.SaveGame);
-                    home = sHomes[levels] = game.mHome;
-                }
+                home = sHomes[levels] = GameDriver.homeWithDoodlesComplete(levels);
             }
             string copy = GameDriver.newHome();
             foreach (string file in Directory.GetFiles(home, "*", SearchOption.AllDirectories))
