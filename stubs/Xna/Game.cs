@@ -46,6 +46,9 @@ namespace Microsoft.Xna.Framework {
             while (!mExit && !form.IsDisposed && form.Visible) {
                 Application.DoEvents();
                 bool active = Form.ActiveForm == form;
+                if (active && !form.Focused) {
+                    form.Focus();
+                }
                 if (IsActive && !active) {
                     Keyboard.clear();
                 }
