@@ -139,6 +139,23 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void aLouseLostInEachOfTheSixNamedDoodlesUnlocksTheBugKiller()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                game.waitFor(() => game.mGame.SaveGame != null, 30, "the saved game");
+                SaveGame save = game.mGame.SaveGame;
+                foreach (int doodle in new int[] { 10, 11, 12, 13, 17 })
+                {
+                    save.setBugKilledInLevel(doodle);
+                }
+                Assert.False(save.isBugKilledInAllLevels());
+                save.setBugKilledInLevel(18);
+                Assert.True(save.isBugKilledInAllLevels());
+            }
+        }
+
+        [Fact]
         public void aDoodleWonByLiceInHoneyRecordsItsTimeAndCompletion()
         {
             string home = GameDriver.newHome();

@@ -692,12 +692,12 @@ namespace talvidor
         /// <returns>Whether a bug has been killed in all levels.</returns>
         public bool isBugKilledInAllLevels()
         {
-            return mBugKilledInLevel[(int)LiceGameDoodles.VENTURE_INTO_THE_UNCLEAN + 1] &&
-                mBugKilledInLevel[(int)LiceGameDoodles.A_REFLECTION_OF_SOCIETY + 1] &&
-                mBugKilledInLevel[(int)LiceGameDoodles.RELATIVISTIC_ADVENTURE + 1] &&
-                mBugKilledInLevel[(int)LiceGameDoodles.TO_HELL_WITH_LICE + 1] &&
-                mBugKilledInLevel[(int)LiceGameDoodles.DESTRUCTION_ON_LICE_TWINS + 1] &&
-                mBugKilledInLevel[(int)LiceGameDoodles.FINGERED + 1];
+            return mBugKilledInLevel[(int)LiceGameDoodles.VENTURE_INTO_THE_UNCLEAN] &&
+                mBugKilledInLevel[(int)LiceGameDoodles.A_REFLECTION_OF_SOCIETY] &&
+                mBugKilledInLevel[(int)LiceGameDoodles.RELATIVISTIC_ADVENTURE] &&
+                mBugKilledInLevel[(int)LiceGameDoodles.TO_HELL_WITH_LICE] &&
+                mBugKilledInLevel[(int)LiceGameDoodles.DESTRUCTION_ON_LICE_TWINS] &&
+                mBugKilledInLevel[(int)LiceGameDoodles.FINGERED];
         }
 
         // ----- 4 ----
