@@ -56,6 +56,7 @@ namespace talvidor.Studio
                         }
                     }
                     myGame.LocalSaveData.BonusDoodlesForDemoCreated = true;
+                    myGame.SaveWorker.addSaveClient(myGame.LocalSaveData);
                 }
 
                 if (!myGame.LocalSaveData.BonusDoodlesForFullVersionCreated || Program.sResetSampleDoodles)
@@ -76,6 +77,7 @@ namespace talvidor.Studio
                         }
                     }
                     myGame.LocalSaveData.BonusDoodlesForFullVersionCreated = true;
+                    myGame.SaveWorker.addSaveClient(myGame.LocalSaveData);
                 }
             }
 
