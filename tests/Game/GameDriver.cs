@@ -111,7 +111,8 @@ namespace Tests.Game
             setButtons(ButtonState.Released, ButtonState.Released);
         }
 
-        // A home whose saved game has doodles 1..count complete, saved by the game itself after a first run.
+        // A home whose saved game has doodles 1..count complete, saved by the game itself after a first run (without the
+        // sample doodles that run copied).
         public static string homeWithDoodlesComplete(int count)
         {
             using (GameDriver game = new GameDriver())
@@ -122,6 +123,10 @@ namespace Tests.Game
                     game.mGame.SaveGame.setLevelComplete(i);
                 }
                 game.mGame.SaveWorker.addSaveClient(game.mGame.SaveGame);
+                foreach (string sample in Directory.GetFiles(game.SaveFolder, "UserDoodle_*.sav"))
+                {
+                    File.Delete(sample);
+                }
                 return game.mHome;
             }
         }

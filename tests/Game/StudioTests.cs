@@ -478,6 +478,41 @@ namespace Tests.Game
             }
         }
 
+        // The sample doodles of Content/Sample Doodles: copied into the save folder on a first start, not again after
+        // one is deleted, and again with -resetsampledoodles.
+        [Fact]
+        public void sampleDoodlesAreCopiedOnAFirstStartAndWithResetSampleDoodles()
+        {
+            string home;
+            using (GameDriver game = new GameDriver())
+            {
+                home = game.mHome;
+                game.waitFor(() => game.mGame.DoodleTOC != null, 60, "loading");
+                Assert.Equal(2, Directory.GetFiles(game.SaveFolder, "UserDoodle_*.sav").Length);
+                Assert.Equal("Sample Bridge", game.mGame.DoodleTOC.getEntry(0).mDoodleName);
+                Assert.Equal("Sample Ladder", game.mGame.DoodleTOC.getEntry(1).mDoodleName);
+                game.mGame.DoodleTOC.delete(game.mGame.DoodleTOC.getEntry(0).mGuid);
+            }
+            using (GameDriver game = new GameDriver(home))
+            {
+                game.waitFor(() => game.mGame.DoodleTOC != null, 60, "loading");
+                Assert.Equal(1, game.mGame.DoodleTOC.Count);
+            }
+            Program.sResetSampleDoodles = true;
+            try
+            {
+                using (GameDriver game = new GameDriver(home))
+                {
+                    game.waitFor(() => game.mGame.DoodleTOC != null, 60, "loading");
+                    Assert.Equal(2, game.mGame.DoodleTOC.Count);
+                }
+            }
+            finally
+            {
+                Program.sResetSampleDoodles = false;
+            }
+        }
+
         // ---- studio ----
 
         [Fact]

@@ -47,7 +47,7 @@ namespace talvidor.Studio
                         String[] files = Directory.GetFiles(demoDoodleFolder, "UserDoodle_*.sav");
                         foreach (String file in files)
                         {
-                            String fileNameOnly = file.Substring(file.LastIndexOf('\\') + 1);
+                            String fileNameOnly = Path.GetFileName(file);
                             if (Array.IndexOf(DEMO_BONUS_DOODLE_NAMES, fileNameOnly) > -1)
                             {
                                 String writeFile = Path.Combine(folder, fileNameOnly);
@@ -68,7 +68,7 @@ namespace talvidor.Studio
                         String[] files = Directory.GetFiles(fullDoodleFolder, "UserDoodle_*.sav");
                         foreach (String file in files)
                         {
-                            String fileNameOnly = file.Substring(file.LastIndexOf('\\') + 1);
+                            String fileNameOnly = Path.GetFileName(file);
                             if (Array.IndexOf(DEMO_BONUS_DOODLE_NAMES, fileNameOnly) == -1)
                             {
                                 String writeFile = Path.Combine(folder, fileNameOnly);
