@@ -119,6 +119,34 @@ namespace Tests.Game
             }
         }
 
+        // The map's blue louse walks on the blue ink of the solved secrets: only with all 24 does it reach the honey.
+        [Fact]
+        public void theBlueLouseOfTheMapUnlocksTheBonusDoodleOnlyWithEverySecretSolved()
+        {
+            foreach (int missing in new int[] { 12, 0 })
+            {
+                using (GameDriver game = new GameDriver(GameDriver.homeWithDoodlesComplete(24)))
+                {
+                    game.waitFor(() => game.mGame.SaveGame != null, 30, "the saved game");
+                    for (int i = 1; i <= 24; i++)
+                    {
+                        if (i != missing)
+                        {
+                            game.mGame.SaveGame.setSecretSolved(i);
+                        }
+                    }
+                    game.toLevelSelect();
+                    Keyboard.setKey(Keys.Right, true);                  // held, the blue louse runs four times as fast
+                    for (int i = 0; i < 9000 && !game.mGame.SaveGame.BonusLevelEnabled; i++)
+                    {
+                        game.step(1);
+                    }
+                    Keyboard.setKey(Keys.Right, false);
+                    Assert.Equal(missing == 0, game.mGame.SaveGame.BonusLevelEnabled);
+                }
+            }
+        }
+
         [Fact]
         public void spaceOnTheMapOpensTheOptionsAndEscReturns()
         {

@@ -190,6 +190,21 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void inkLeadingTheBlueLouseIntoTheSecretSolvesIt()
+        {
+            using (GameDriver game = atLevelSelect(2))
+            {
+                game.click(527, 230);
+                play(game, 3);
+                drag(game, 476, 560, 421, 505, ButtonState.Released);   // a ramp up to the secret on the ledge
+                game.press(Keys.Right);
+                game.waitFor(() => game.mGame.SaveGame.isSecretSolved(3), 120, "the secret solved");
+                Assert.True(game.mGame.SaveGame.isAchievementUnlocked((int)Achievement.BLUE_BUG_SECRET));
+                Assert.False(game.mGame.SaveGame.isSecretSolved(2));
+            }
+        }
+
+        [Fact]
         public void aDoodleLostOffersTheRestart()
         {
             using (GameDriver game = atLevelSelect(10))
