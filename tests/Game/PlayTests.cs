@@ -201,6 +201,12 @@ namespace Tests.Game
                 game.waitFor(() => game.mGame.SaveGame.isSecretSolved(3), 120, "the secret solved");
                 Assert.True(game.mGame.SaveGame.isAchievementUnlocked((int)Achievement.BLUE_BUG_SECRET));
                 Assert.False(game.mGame.SaveGame.isSecretSolved(2));
+
+                game.press(Keys.Escape);
+                clickButton(game, R.pauseDialog_msg_selectDoodle);
+                clickButton(game, R.selectNewDoodle_msg_yes);
+                game.waitFor(() => game.mGame.Phase == Phase.LEVEL_SELECT && !game.mGame.Dialogs.isCurrentlyShowingAny(), 10, "the level select");
+                Assert.Equal(Obstacle.INK, game.mGame.LevelSelect.getObstacle(449, 200));   // the map shows the blue ink of secret 3
             }
         }
 
