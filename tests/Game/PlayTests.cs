@@ -192,8 +192,10 @@ namespace Tests.Game
         [Fact]
         public void inkLeadingTheBlueLouseIntoTheSecretSolvesIt()
         {
+            string home;
             using (GameDriver game = atLevelSelect(2))
             {
+                home = game.mHome;
                 game.click(527, 230);
                 play(game, 3);
                 drag(game, 476, 560, 421, 505, ButtonState.Released);   // a ramp up to the secret on the ledge
@@ -201,11 +203,10 @@ namespace Tests.Game
                 game.waitFor(() => game.mGame.SaveGame.isSecretSolved(3), 120, "the secret solved");
                 Assert.True(game.mGame.SaveGame.isAchievementUnlocked((int)Achievement.BLUE_BUG_SECRET));
                 Assert.False(game.mGame.SaveGame.isSecretSolved(2));
-
-                game.press(Keys.Escape);
-                clickButton(game, R.pauseDialog_msg_selectDoodle);
-                clickButton(game, R.selectNewDoodle_msg_yes);
-                game.waitFor(() => game.mGame.Phase == Phase.LEVEL_SELECT && !game.mGame.Dialogs.isCurrentlyShowingAny(), 10, "the level select");
+            }
+            using (GameDriver game = toLevelSelect(new GameDriver(home)))
+            {
+                Assert.True(game.mGame.SaveGame.isSecretSolved(3));
                 Assert.Equal(Obstacle.INK, game.mGame.LevelSelect.getObstacle(449, 200));   // the map shows the blue ink of secret 3
             }
         }
