@@ -120,7 +120,7 @@ namespace GameLib.Animation {
 		}
 		public int getCount() {
 			int count;
-			lock(SYNC) { count = mAnimations.Count; }
+			lock(SYNC) { count = mAnimations != null ? mAnimations.Count : 0; }
 			return count;
 		}
 	}
