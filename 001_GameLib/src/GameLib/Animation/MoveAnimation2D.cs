@@ -46,7 +46,8 @@ namespace GameLib.Animation
 			base.nextFrame();
 
 			if (mEndPos != NO_MOVE) {
-				mStartPos = mEndPos;
+				mStartPos = new Vector2(mEndPos.X == KEEP ? mTarget.Pos.X : mEndPos.X,
+						mEndPos.Y == KEEP ? mTarget.Pos.Y : mEndPos.Y);
 			}
 
 			if (mCurrentFrame < mPositions.Count) {
@@ -134,13 +135,20 @@ namespace GameLib.Animation
 		
 		private Vector2 getLastValidPosition()
 		{
+			float x = KEEP, y = KEEP;
 			for (int a = mPositions.Count - 1; a >= 0; a--) {
 				var pos = mPositions[a];
-				if (pos != NO_MOVE) {
-					return pos;
+				if (x == KEEP) {
+					x = pos.X;
+				}
+				if (y == KEEP) {
+					y = pos.Y;
+				}
+				if (x != KEEP && y != KEEP) {
+					return new Vector2(x, y);
 				}
 			}
-			return mStartPos;
+			return new Vector2(x == KEEP ? mStartPos.X : x, y == KEEP ? mStartPos.Y : y);
 		}
 	}
 }
