@@ -47,9 +47,17 @@ namespace GameLib.Animation
       {
          base.nextFrame();
 
-         if (mEndPos != NO_MOVE)
+         if (mEndPos.X != KEEP)
          {
-            mStartPos = mEndPos;
+            mStartPos.X = mEndPos.X;
+         }
+         if (mEndPos.Y != KEEP)
+         {
+            mStartPos.Y = mEndPos.Y;
+         }
+         if (mEndPos.Z != KEEP)
+         {
+            mStartPos.Z = mEndPos.Z;
          }
 
          if (mCurrentFrame < mPositions.Count)
@@ -176,17 +184,20 @@ namespace GameLib.Animation
 
       private Vector3 getLastValidPosition()
       {
+         Vector3 result = NO_MOVE;
          for (int i = mPositions.Count - 1; i >= 0; --i)
          {
             Vector3 pos = mPositions[i];
 
-            if (pos != NO_MOVE)
-            {
-               return pos;
-            }
+            if (result.X == KEEP) result.X = pos.X;
+            if (result.Y == KEEP) result.Y = pos.Y;
+            if (result.Z == KEEP) result.Z = pos.Z;
          }
 
-         return mStartPos;
+         if (result.X == KEEP) result.X = mStartPos.X;
+         if (result.Y == KEEP) result.Y = mStartPos.Y;
+         if (result.Z == KEEP) result.Z = mStartPos.Z;
+         return result;
       }
    }
 }
