@@ -8,7 +8,7 @@ namespace GameLib.Animation
 	{
 		protected MoveAnimationTarget3D[] mTargets;
 		private List<Vector3>[] mPositions;
-		private Vector3[] mStartPositions, mEndPositions;
+		private Vector3[] mStartPositions, mEndPositions, mInitPositions;
 		
 		public MultiMoveAnimation3D()
 		{
@@ -27,8 +27,10 @@ namespace GameLib.Animation
 			
 			mPositions = new List<Vector3>[mTargets.Length];
 			mStartPositions = new Vector3[mTargets.Length];
+			mInitPositions = new Vector3[mTargets.Length];
 			for (int a = 0; a < mTargets.Length; a++) {
 				mStartPositions[a] = mTargets[a].Pos;
+				mInitPositions[a] = mTargets[a].Pos;
 				mPositions[a] = new List<Vector3>();
 			}
 			
@@ -41,6 +43,7 @@ namespace GameLib.Animation
 			
 			mEndPositions = new Vector3[mTargets.Length];
 			for (int a = 0; a < mEndPositions.Length; a++) {
+				mStartPositions[a] = mInitPositions[a];
 				mEndPositions[a] = mPositions[a][mCurrentFrame];
 			}
 		}
