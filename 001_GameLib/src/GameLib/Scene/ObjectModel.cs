@@ -69,7 +69,7 @@ namespace GameLib.Scene
 			foreach (ModelMesh mesh in mModel.Meshes)
 			{
 				var sphere = mesh.BoundingSphere;
-				if (!sphere.Transform(world).Intersects(boundingFrustum)) {
+				if (!sphere.Transform(mTransforms[mesh.ParentBone.Index] * world).Intersects(boundingFrustum)) {
 					continue;
 				}
 				
