@@ -88,6 +88,7 @@ namespace GameLib.Scene {
           mAlpha = value;
 
           foreach (QuadInfo quadInfo in mQuadInfos) {
+            if (quadInfo.mEffect == null) continue;
             quadInfo.mEffect.Alpha = mAlpha;
           }
         }
@@ -172,6 +173,7 @@ namespace GameLib.Scene {
         quadInfo.mEffect.PreferPerPixelLighting = true;
         quadInfo.mEffect.TextureEnabled = true;
         quadInfo.mEffect.Texture = content.Load<Texture2D>(quadInfo.mTextureName);
+        quadInfo.mEffect.Alpha = mAlpha;
       }
 
       calculateColors();
@@ -277,6 +279,7 @@ namespace GameLib.Scene {
       Vector3 specularColor = mTint * mSpecularBrightness;
 
       foreach (QuadInfo quadInfo in mQuadInfos) {
+        if (quadInfo.mEffect == null) continue;
         quadInfo.mEffect.DirectionalLight0.DiffuseColor = diffuseColor;
         quadInfo.mEffect.DirectionalLight0.SpecularColor = specularColor;
       }
