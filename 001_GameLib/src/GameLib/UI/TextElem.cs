@@ -162,6 +162,7 @@ namespace GameLib.UI
 		{
 			mBeforeChangeAnimations = null;
 			mAfterChangeAnimations = null;
+			mLongestBeforeChangeAnimation = null;
 		}
 	}
 }
