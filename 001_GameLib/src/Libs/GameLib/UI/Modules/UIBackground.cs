@@ -118,6 +118,7 @@ namespace GameLib.UI
         {
             mTexture = SafeTexture2D.get(textureName, content);
             mColor = new Color(color.R, color.G, color.B, (byte)((float)byte.MaxValue * alpha));
+            mAlpha = alpha;
             mPadding = padding;
         }
 
