@@ -109,6 +109,9 @@ namespace GameLib.Animation {
         
         /// <summary>Returns the total progress</summary>
         public float getTotalProgress() {
+            if (mCurrentFrame >= mKeyFrames.Count) {
+                return mProgressForPreviousFrames;
+            }
             KeyFrame keyframe = mKeyFrames[mCurrentFrame];
             return mProgressForPreviousFrames + keyframe.mProgress * keyframe.mFractionOfTotalDuration;
         }
