@@ -11,7 +11,7 @@ namespace talvidor
     public class LanguageSave : SavedDataBase
     {
         private const string FILE_NAME = "lang.sav";
-        private const int DATA_VERSION = 0;
+        private const int DATA_VERSION = 1;
 
         // The public variables
         private Language mLanguage;
