@@ -1309,7 +1309,7 @@ namespace talvidor
 
                     mInkInPenEffect.Asset.Begin();
                     
-                    mMyGame.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None,
+                    mMyGame.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None,
                             mViewTranslateMatrix);
                     
                     EffectPass pass = mInkInPenEffect.Asset.CurrentTechnique.Passes[0];
