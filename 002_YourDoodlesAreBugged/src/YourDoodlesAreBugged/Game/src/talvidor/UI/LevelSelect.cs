@@ -438,7 +438,7 @@ namespace talvidor.UI {
             GraphicsDevice.Clear(Color.White);
             // Levels
             mGreyscaleEffect.Asset.Begin();
-            mMyGame.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            mMyGame.mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
             EffectPass pass = mGreyscaleEffect.Asset.CurrentTechnique.Passes[0];
             pass.Begin();
             mMyGame.mSpriteBatch.Draw(mSmallDoodleTexture.Asset, Vector2.Zero, Color.White);
