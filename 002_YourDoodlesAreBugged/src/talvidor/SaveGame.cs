@@ -386,6 +386,7 @@ namespace talvidor
                 case 3:
                     loadDataForVersion3(reader);
                     break;
+                case 0:
                 case 1:
                     loadDataForVersion2OrOlder(reader);
                     break;
