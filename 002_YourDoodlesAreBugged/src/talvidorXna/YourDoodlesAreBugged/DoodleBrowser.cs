@@ -570,7 +570,9 @@ namespace talvidor.Studio
 						byte[] guidBuffer = new byte[16];
 						input = new FileStream(filename, FileMode.Open);
 						zipInput = new ZipInputStream(input);
-						while (zipInput.GetNextEntry().Name != "data") ;
+						ZipEntry zipEntry;
+						while ((zipEntry = zipInput.GetNextEntry()) != null && zipEntry.Name != "data") ;
+						if (zipEntry == null)  return;
 						
 						zipInput.Read(guidBuffer, 0, 16);
 						guid = new Guid(guidBuffer);
