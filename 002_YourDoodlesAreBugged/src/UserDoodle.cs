@@ -799,7 +799,7 @@ namespace talvidor.Studio {
 			mInkEffect.Asset.CurrentTechnique = mInkEffect.Asset.Techniques["Honey"];
 			mInkEffect.Asset.Begin();
 
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 			graphics.SamplerStates[0].MipFilter = TextureFilter.None;
 			graphics.RenderState.StencilFunction = CompareFunction.Equal;
 			graphics.RenderState.ReferenceStencil = 0;
@@ -831,7 +831,7 @@ namespace talvidor.Studio {
 				mInkEffect.Asset.CurrentTechnique = mInkEffect.Asset.Techniques["NoDraw"];
 				mInkEffect.Asset.Begin();
 
-				spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+				spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 				graphics.RenderState.SourceBlend = Blend.One;
 				graphics.SamplerStates[0].MipMapLevelOfDetailBias = -0.5f;
 				graphics.RenderState.StencilFunction = CompareFunction.Equal;
@@ -854,7 +854,7 @@ namespace talvidor.Studio {
 			//! Render the other doodle elements
 			mInkEffect.Asset.CurrentTechnique = mInkEffect.Asset.Techniques["Ink"];
 			mInkEffect.Asset.Begin();
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, viewTranslateMatrix);
+			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, viewTranslateMatrix);
 
 			graphics.SamplerStates[0].MipFilter = TextureFilter.None;
 
