@@ -423,7 +423,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void importRefusesADoodleOfANewerVersion()
+        public void importRefusesADoodleOfANewerVersionOrAZipWithoutADoodle()
         {
             using (GameDriver game = start(4))
             {
@@ -435,10 +435,17 @@ namespace Tests.Game
                     zip.Write(Guid.NewGuid().ToByteArray(), 0, 16);
                     new TypedWriter(zip, UserDoodle.DATA_VERSION + 1).write("from the future");
                 }
+                using (ZipOutputStream zip = new ZipOutputStream(File.Create(Path.Combine(folder, "no data.ydab.zip"))))
+                {
+                    zip.PutNextEntry(new ZipEntry("readme.txt"));
+                }
                 openBrowser(game);
                 game.mGame.LocalSaveData.LastImportExportPath = game.mHome;
                 clickButton(game, R.doodleBrowser_msg_importDoodle);
                 clickButton(game, "newer");
+                clickButton(game, "no data.ydab.zip");
+                waitForBrowser(game);
+                clickButton(game, R.doodleBrowser_msg_importDoodle);
                 clickButton(game, "newer.ydab.zip");
                 game.waitFor(() => game.mGame.Dialogs.getCurrent() is LiceGameConfirmDialog, 5, "the refusal");
                 Assert.Empty(Directory.GetFiles(game.SaveFolder, "UserDoodle_*.sav"));
