@@ -474,8 +474,8 @@ namespace talvidor
         private void setInitialBackgroundPosAndSize()
         {
             Vector2 bgPos = new Vector2(mTitleText.getLine(0).OriPos.X - 25, mTitleText.getLine(0).OriPos.Y);
-            Vector2 c = new Vector2(mTitleText.Bounds.X + 50, mMessage.Pos.Y - mTitleText.getLine(0).OriPos.Y + 25);
-            mMessageBackground.setDestination(bgPos, c);
+            Vector2 bgBounds = new Vector2(mTitleText.Bounds.X + 50, mMessage.Pos.Y - mTitleText.getLine(0).OriPos.Y + 25);
+            mMessageBackground.setDestination(bgPos, bgBounds);
         }
     }
 }

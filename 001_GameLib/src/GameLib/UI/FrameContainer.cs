@@ -32,9 +32,9 @@ namespace GameLib.UI
 			mMyGame.mSpriteBatch.End();
 		}
 		
-		public void registerFrame(Frame text)
+		public void registerFrame(Frame frame)
 		{
-			mHiddenFrames.Add(text);
+			mHiddenFrames.Add(frame);
 		}
 		
 		public void showFrame(Frame frame)

@@ -134,38 +134,38 @@ namespace GameLib.UI {
       int lineCounter = 0;
       
       for (int i = 0; i < words.Length; i++) {
-        string live = words[i];
+        string word = words[i];
 
-        if ((live.Length > 0) && (live[0] == NBSP_PLACEHOLDER)) {
-          int placeHolderCount = live.Length;
-          live = "";
+        if ((word.Length > 0) && (word[0] == NBSP_PLACEHOLDER)) {
+          int placeHolderCount = word.Length;
+          word = "";
 
           for (int j = 0; j < placeHolderCount; j++) {
-            live += ' ';
+            word += ' ';
           }
         }
 
-        bool endNewLine = live.EndsWith("\r\n");
+        bool endNewLine = word.EndsWith("\r\n");
 
         if (endNewLine) {
-          live = live.Substring(0, live.Length - 2);
+          word = word.Substring(0, word.Length - 2);
         } else {
-          endNewLine = live.EndsWith("\n");
+          endNewLine = word.EndsWith("\n");
 
           if (endNewLine) {
-            live = live.Substring(0, live.Length - 1);
+            word = word.Substring(0, word.Length - 1);
           }
         }
 
-        if (live.Length > 0) {
-          float liveWidth = mFont.Asset.MeasureString(live).X * mFontScale;
+        if (word.Length > 0) {
+          float wordWidth = mFont.Asset.MeasureString(word).X * mFontScale;
 
           if (sb.Length == 0) {
-            sb.Append(live);
-            currWidth += liveWidth;
-          } else if (currWidth + xSpaceWidth + liveWidth <= maxWidth) {
-            sb.Append(" ").Append(live);
-            currWidth += xSpaceWidth + liveWidth;
+            sb.Append(word);
+            currWidth += wordWidth;
+          } else if (currWidth + xSpaceWidth + wordWidth <= maxWidth) {
+            sb.Append(" ").Append(word);
+            currWidth += xSpaceWidth + wordWidth;
           } else {
             mLines.Add(new LineInfo(new LineElem(new TextElem(sb.ToString(), mFont, mFontScale, mColor), maxWidth), mAlign));
             mBreakActive = true;
@@ -175,8 +175,8 @@ namespace GameLib.UI {
               return;
             }
 
-            sb = new StringBuilder(live);
-            currWidth = liveWidth;
+            sb = new StringBuilder(word);
+            currWidth = wordWidth;
           }
         }
 

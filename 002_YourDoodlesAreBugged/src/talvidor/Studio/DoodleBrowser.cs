@@ -399,7 +399,7 @@ namespace talvidor.Studio
 		private void displaySelectedDoodle()
 		{
 			Color[] pixel = new Color[57600];
-			FileStream fileGuidIndex = null;
+			FileStream doodleFile = null;
 			bool thumbnailAvailable = false;
 			
 			if (mDoodleIndex > -1) {
@@ -434,8 +434,8 @@ namespace talvidor.Studio
 					if (saveFolder != null) {
 						String fileSpec = Path.Combine(saveFolder, UserDoodle.createFileName( entry.mGuid ));
 						if (File.Exists(fileSpec)) {
-							fileGuidIndex = File.Open(fileSpec, FileMode.Open, FileAccess.Read);
-							TypedReader reader = new TypedReader(fileGuidIndex);
+							doodleFile = File.Open(fileSpec, FileMode.Open, FileAccess.Read);
+							TypedReader reader = new TypedReader(doodleFile);
 							reader.readColors(pixel);
 							
 							// if the Doodle is locked, make the colors gray
@@ -453,7 +453,7 @@ namespace talvidor.Studio
 					}
 				}
 				finally {
-					try { fileGuidIndex.Close(); } catch (Exception) {}
+					try { doodleFile.Close(); } catch (Exception) {}
 				}			
 			}
 			else {
@@ -864,7 +864,7 @@ namespace talvidor.Studio
 				output.PutNextEntry(new ZipEntry("thumbnail.jpg"));
 				output.Write(thumbnailBytes, 0, thumbnailBytes.Length);
 				
-				DateTime nowNow = DateTime.Now;
+				DateTime now = DateTime.Now;
 
 				// write a readme file with info about the doodle
 				// 
@@ -878,7 +878,7 @@ namespace talvidor.Studio
 					+ "\r\nDoodle Name:   " + entry.mDoodleName
 					+ "\r\n\r\nCreator:       " + entry.mCreatorName
 					+ "\r\n\r\nMinimum Level: " + entry.mMinLevelRequired
-					+ "\r\n\r\nExported at:   " + nowNow.ToString("d-MMM-yyyy, HH:mm", CultureInfo.InvariantCulture)
+					+ "\r\n\r\nExported at:   " + now.ToString("d-MMM-yyyy, HH:mm", CultureInfo.InvariantCulture)
 				);
 				writer.Flush();
 				output.Finish();

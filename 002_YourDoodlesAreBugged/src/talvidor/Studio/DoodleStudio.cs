@@ -1682,19 +1682,19 @@ namespace talvidor.Studio
         private void notifyTooManyLice(bool afterCopy)
         {
             // Show notification, telling the user he cannot put more bugs in the studio;
-            int maxLateLice = mDoodle.getMaxLouseCount();
-            if (maxLateLice == 2000)
+            int maxLice = mDoodle.getMaxLouseCount();
+            if (maxLice == 2000)
             {
                 showNotification(talvidor.Properties.Resources.tooManyBugs_title,
                                  string.Format(afterCopy ? talvidor.Properties.Resources.tooManyBugs_msg_totalLimit_afterCopy : talvidor.Properties.Resources.tooManyBugs_msg_totalLimit,
-                                               maxLateLice));
+                                               maxLice));
             }
             else
             {
                 int teleportThreshold = mDoodle.getTeleportCountThresholdForMoreLice();
                 showNotification(talvidor.Properties.Resources.tooManyBugs_title,
                                  string.Format(afterCopy ? talvidor.Properties.Resources.tooManyBugs_msg_limitedByTeleportCount_afterCopy : talvidor.Properties.Resources.tooManyBugs_msg_limitedByTeleportCount,
-                                               maxLateLice, teleportThreshold));
+                                               maxLice, teleportThreshold));
             }
 
             mMyGame.SoundBank.PlayCue("Select Locked Palette Item");
@@ -1702,19 +1702,19 @@ namespace talvidor.Studio
 
         private void notifyTooManyTeleports(bool afterCopy)
         {
-            int maxLateTeleports = mDoodle.getMaxTeleportCount();
-            if (maxLateTeleports == 50)
+            int maxTeleports = mDoodle.getMaxTeleportCount();
+            if (maxTeleports == 50)
             {
                 showNotification(talvidor.Properties.Resources.tooManyTeleports_title,
                                  string.Format(afterCopy ? talvidor.Properties.Resources.tooManyTeleports_msg_totalLimit_afterCopy : talvidor.Properties.Resources.tooManyTeleports_msg_totalLimit,
-                                               maxLateTeleports));
+                                               maxTeleports));
             }
             else
             {
                 int liceThreshold = mDoodle.getLiceCountThresholdForMoreTeleports();
                 showNotification(talvidor.Properties.Resources.tooManyTeleports_title,
                                  string.Format(afterCopy ? talvidor.Properties.Resources.tooManyTeleports_msg_limitedByBugCount_afterCopy : talvidor.Properties.Resources.tooManyTeleports_msg_limitedByBugCount,
-                                               maxLateTeleports, liceThreshold));
+                                               maxTeleports, liceThreshold));
             }
 
             mMyGame.SoundBank.PlayCue("Select Locked Palette Item");

@@ -210,15 +210,15 @@ namespace talvidor.Studio
 
             UserDoodle ud = new UserDoodle(newGuid, false, mMyGame);
             ud.CreatorGuid = mMyGame.SaveGame.PlayerGuid;
-            String past = ud.DoodleName;
+            String originalName = ud.DoodleName;
             String suffix = " - " + talvidor.Properties.Resources.doodleBrowser_msg_copyFilenameSuffix;
-            if (past.Length + suffix.Length > MAX_DOODLE_NAME_LEN)
+            if (originalName.Length + suffix.Length > MAX_DOODLE_NAME_LEN)
             {
-                ud.DoodleName = past.Substring(0, MAX_DOODLE_NAME_LEN - suffix.Length) + suffix;
+                ud.DoodleName = originalName.Substring(0, MAX_DOODLE_NAME_LEN - suffix.Length) + suffix;
             }
             else
             {
-                ud.DoodleName = past + suffix;
+                ud.DoodleName = originalName + suffix;
             }
             ud.setNewRecord(TimeSpan.MaxValue, null);
             ud.saveDoodle();

@@ -57,25 +57,25 @@ namespace talvidor.Studio
 
         public static Rectangle getVirtualSourceRect(int index)
         {
-            Rectangle banRect = SOURCE_RECTS[index % ELEM_COUNT];
+            Rectangle rect = SOURCE_RECTS[index % ELEM_COUNT];
             switch (index / ELEM_COUNT)
             {
-                case 0: banRect.X = banRect.X + 180; break;// 540 / 3
-                case 1: banRect.X = banRect.X + 1396; break;
-                case 2: banRect.X = banRect.X + 2612; break;
+                case 0: rect.X = rect.X + 180; break;// 540 / 3
+                case 1: rect.X = rect.X + 1396; break;
+                case 2: rect.X = rect.X + 2612; break;
             }
-            banRect.Y = banRect.Y + 540;
-            return banRect;
+            rect.Y = rect.Y + 540;
+            return rect;
         }
 
         public static Rectangle getPaletteRect(int index)
         {
-            Rectangle banRect = getVirtualSourceRect(index);
-            banRect.X /= 3;
-            banRect.Y /= 3;
-            banRect.Width /= 3;
-            banRect.Height /= 3;
-            return banRect;
+            Rectangle rect = getVirtualSourceRect(index);
+            rect.X /= 3;
+            rect.Y /= 3;
+            rect.Width /= 3;
+            rect.Height /= 3;
+            return rect;
         }
 
         public static readonly Color[] COLORS = {

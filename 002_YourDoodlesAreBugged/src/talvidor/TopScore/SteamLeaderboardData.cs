@@ -151,15 +151,15 @@ namespace talvidor.TopScore
         public static String getPlayerName()
         {
             byte[] buffer = new byte[256];
-            int j = steam_getPlayerName(buffer, buffer.Length);
-            return Encoding.UTF8.GetString(buffer, 0, j);
+            int nameLength = steam_getPlayerName(buffer, buffer.Length);
+            return Encoding.UTF8.GetString(buffer, 0, nameLength);
         }
 
         public static String getNameOnLeaderboard(int indexOnPage)
         {
             byte[] buffer = new byte[256];
-            int j = lead_getName(indexOnPage, buffer, buffer.Length);
-            return Encoding.UTF8.GetString(buffer, 0, j);
+            int nameLength = lead_getName(indexOnPage, buffer, buffer.Length);
+            return Encoding.UTF8.GetString(buffer, 0, nameLength);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace talvidor.UI
 
         private class Icon : ImageElem
         {
-            private static Vector2 mLockCenter = Vector2.Zero;
+            private static Vector2 sLockCenter = Vector2.Zero;
 
             private bool mUnlocked;
             private static readonly String LOCK_TEXT = '\u0085'.ToString();
@@ -81,7 +81,7 @@ namespace talvidor.UI
                 setSize(width, height);
 
                 mFont = myGame.StandardFont;
-                mLockCenter = mFont.Asset.MeasureString(LOCK_TEXT) / 2;
+                sLockCenter = mFont.Asset.MeasureString(LOCK_TEXT) / 2;
             }
 
             public override void draw(SpriteBatch spriteBatch)
@@ -91,7 +91,7 @@ namespace talvidor.UI
                 if (!mUnlocked)
                 {
                     spriteBatch.DrawString(mFont.Asset, LOCK_TEXT, Pos,
-                        Color.Black, 0, mLockCenter, 0.85f, SpriteEffects.None, 0);
+                        Color.Black, 0, sLockCenter, 0.85f, SpriteEffects.None, 0);
                 }
             }
         }

@@ -93,21 +93,21 @@ namespace talvidor.UI {
             mLines.addBreak();
 
             int equiSpace = (int)mFolderButtons[0].Bounds.X,
-                uploadDownloadWidth = getMaxWidth(0.6f, Properties.Resources.msg_up, Properties.Resources.msg_down);
+                maxWidth = getMaxWidth(0.6f, Properties.Resources.msg_up, Properties.Resources.msg_down);
             mLines.addHorzPadding(20f);
-            addButton(Properties.Resources.msg_up, 0.6f, BUTTON_COLOR_3, uploadDownloadWidth, folderUp);
+            addButton(Properties.Resources.msg_up, 0.6f, BUTTON_COLOR_3, maxWidth, folderUp);
             mFolderUpButton = mLines.getLastLine().getLastText();
-            mLines.addHorzPadding(equiSpace - uploadDownloadWidth * 2 - 60 - 20 - 20);
-            addButton(Properties.Resources.msg_down, 0.6f, BUTTON_COLOR_3, uploadDownloadWidth, folderDown);
+            mLines.addHorzPadding(equiSpace - maxWidth * 2 - 60 - 20 - 20);
+            addButton(Properties.Resources.msg_down, 0.6f, BUTTON_COLOR_3, maxWidth, folderDown);
             mFolderDownButton = mLines.getLastLine().getLastText();
             mLines.addVertPadding(20f);
 
             mLines.setTextAttributes(myGame.StandardFont, 0.75f, LiceGame.TEXT_COLOR, Align.RIGHT);
-            uploadDownloadWidth = getMaxWidth(0.75f, Properties.Resources.msg_ok, Properties.Resources.msg_cancel);
-            addButton(Properties.Resources.msg_ok, 0.75f, CLOSE_BUTTON_COLOR, uploadDownloadWidth, closeWithOK);
+            maxWidth = getMaxWidth(0.75f, Properties.Resources.msg_ok, Properties.Resources.msg_cancel);
+            addButton(Properties.Resources.msg_ok, 0.75f, CLOSE_BUTTON_COLOR, maxWidth, closeWithOK);
             mOKButton = mLines.getLastLine().getLastText();
             mLines.addHorzPadding(10f);
-            addButton(Properties.Resources.msg_cancel, 0.75f, CLOSE_BUTTON_COLOR, uploadDownloadWidth, closeWithCancel);
+            addButton(Properties.Resources.msg_cancel, 0.75f, CLOSE_BUTTON_COLOR, maxWidth, closeWithCancel);
 
             calcBoundsAndPositions();
 

@@ -218,11 +218,11 @@ namespace talvidor.UI {
             string keyboardString = mMyGame.KeyboardFilter.GetText();
 
             if (keyboardString != "") {
-                string levelName = inputElem.Text;
+                string inputText = inputElem.Text;
                 foreach (char c in keyboardString) {
                     if (c == '\b') { // backspace
-                        if (levelName.Length > 0) {
-                            levelName = levelName.Substring(0, levelName.Length - 1);
+                        if (inputText.Length > 0) {
+                            inputText = inputText.Substring(0, inputText.Length - 1);
                             MyGame.SoundBank.PlayCue("Keyboard Click");
                         }
                         else {
@@ -231,8 +231,8 @@ namespace talvidor.UI {
                     }
                     else if (c >= 32) {
                         if (inputCheck == null || inputCheck(c)) {
-                            if (levelName.Length < maxLen) {
-                                levelName += c;
+                            if (inputText.Length < maxLen) {
+                                inputText += c;
                                 MyGame.SoundBank.PlayCue("Keyboard Click");
                             }
                             else {
@@ -241,7 +241,7 @@ namespace talvidor.UI {
                         }
                     }
                 }
-                inputElem.Text = levelName;
+                inputElem.Text = inputText;
             }
         }
 

@@ -300,8 +300,8 @@ namespace talvidor.UI
         }
         private void levelSelect()
         {
-            int doodleCompleted = mMyGame.Doodle.Index;
-            bool modifiedFreePlayArena = doodleCompleted == 26;
+            int doodleIndex = mMyGame.Doodle.Index;
+            bool modifiedFreePlayArena = doodleIndex == 26;
             mMyGame.Dialogs.showDialog(new LiceGameYesNoDialog(Properties.Resources.selectNewDoodle_title,
                 modifiedFreePlayArena ? Properties.Resources.selectNewDoodle_msg_saveFreePlay : Properties.Resources.selectNewDoodle_msg_loseProgress,
                 Properties.Resources.selectNewDoodle_msg_yes,
