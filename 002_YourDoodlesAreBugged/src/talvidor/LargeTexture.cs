@@ -67,7 +67,6 @@ namespace talvidor
         // 普通のドゥードルに割り当てる
         public void init(string textureName, LiceGame myGame)
         {
-            GraphicsDevice graphics = myGame.GraphicsDevice;
             ContentManager  content = null;
             try
             {

@@ -301,7 +301,7 @@ public class Louse : RotateAnimationTarget2D, UniformScaleAnimationTarget, MoveA
 
 		mMode = Mode.WALK;
 
-		mDir = (Dir)( LiceGame.sRandom.NextDouble() > 0.5 ? Dir.LEFT : Dir.RIGHT );
+		mDir = ( LiceGame.sRandom.NextDouble() > 0.5 ? Dir.LEFT : Dir.RIGHT );
 
 		mNextMoveDelay = 0.0f;
 

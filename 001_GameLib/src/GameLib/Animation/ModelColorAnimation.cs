@@ -82,14 +82,13 @@ namespace GameLib.Animation
 		public void addColors(float duration, float animFactor, params ModelColor[] colors)
 		{
 			foreach (var color in colors) {
-				ModelColor col = color;
 				addKeyFrame(duration, animFactor);
 				
-				if (col.mDiffuse.X < 0) {
+				if (color.mDiffuse.X < 0) {
 					mColors.Add(mColors.Count == 0 ? mInitialColor : mColors[mColors.Count - 1]);
 				}
 				else {
-					mColors.Add(col);
+					mColors.Add(color);
 				}
 			}
 		}

@@ -89,18 +89,16 @@ namespace GameLib.Animation
 		public void addPositionsX(float duration, float animFactor, params float[] xPositions)
 		{
 			foreach (var xPos in xPositions) {
-				float xp = xPos;
 				addKeyFrame(duration, animFactor);
-				mPositions.Add(new Vector2(xp, KEEP));
+				mPositions.Add(new Vector2(xPos, KEEP));
 			}
 		}
 		
 		public void addPositionsY(float duration, float animFactor, params float[] yPositions)
 		{
 			foreach (var yPos in yPositions) {
-				float yp = yPos;
 				addKeyFrame(duration, animFactor);
-				mPositions.Add(new Vector2(KEEP, yp));
+				mPositions.Add(new Vector2(KEEP, yPos));
 			}
 		}
 		
@@ -116,20 +114,18 @@ namespace GameLib.Animation
 		public void addMoveByX(float duration, float animFactor, params float[] xMoves)
 		{
 			foreach (var xMove in xMoves) {
-				float xm = xMove;
 				addKeyFrame(duration, animFactor);
 				var pos = getLastValidPosition();
-				mPositions.Add(new Vector2(pos.X + xm, KEEP));
+				mPositions.Add(new Vector2(pos.X + xMove, KEEP));
 			}
 		}
 		
 		public void addMoveByY(float duration, float animFactor, params float[] yMoves)
 		{
 			foreach (var yMove in yMoves) {
-				float ym = yMove;
 				addKeyFrame(duration, animFactor);
 				var pos = getLastValidPosition();
-				mPositions.Add(new Vector2(KEEP, pos.Y + ym));
+				mPositions.Add(new Vector2(KEEP, pos.Y + yMove));
 			}
 		}
 		

@@ -75,11 +75,10 @@ namespace GameLib.Animation
 		public void addMoveByX(float duration, float animFactor, params float[] xMoves)
 		{
 			foreach (var xMove in xMoves) {
-				float xm = xMove;
 				addKeyFrame(duration, animFactor);
 				for (int a = 0; a < mTargets.Length; a++) {
 					var pos = mPositions[a].Count == 0 ? mStartPositions[a] : mPositions[a][mPositions[a].Count - 1];
-					mPositions[a].Add(new Vector3(pos.X + xm, pos.Y, pos.Z));
+					mPositions[a].Add(new Vector3(pos.X + xMove, pos.Y, pos.Z));
 				}
 			}
 		}
@@ -87,11 +86,10 @@ namespace GameLib.Animation
 		public void addMoveByY(float duration, float animFactor, params float[] yMoves)
 		{
 			foreach (var yMove in yMoves) {
-				float ym = yMove;
 				addKeyFrame(duration, animFactor);
 				for (int a = 0; a < mTargets.Length; a++) {
 					var pos = mPositions[a].Count == 0 ? mStartPositions[a] : mPositions[a][mPositions[a].Count - 1];
-					mPositions[a].Add(new Vector3(pos.X, pos.Y + ym, pos.Z));
+					mPositions[a].Add(new Vector3(pos.X, pos.Y + yMove, pos.Z));
 				}
 			}
 		}
@@ -99,11 +97,10 @@ namespace GameLib.Animation
 		public void addMoveByZ(float duration, float animFactor, params float[] zMoves)
 		{
 			foreach (var zMove in zMoves) {
-				float zm = zMove;
 				addKeyFrame(duration, animFactor);
 				for (int a = 0; a < mTargets.Length; a++) {
 					var pos = mPositions[a].Count == 0 ? mStartPositions[a] : mPositions[a][mPositions[a].Count - 1];
-					mPositions[a].Add(new Vector3(pos.X, pos.Y, pos.Z + zm));
+					mPositions[a].Add(new Vector3(pos.X, pos.Y, pos.Z + zMove));
 				}
 			}
 		}

@@ -53,9 +53,7 @@ namespace GameLib.Animation {
         }
 
         public void addRotateBy(float duration, float animFactor, params float[] rotations) {
-            float rot;
-            foreach (Object obj in rotations) {
-                rot = (float)obj;
+            foreach (float rot in rotations) {
                 this.addKeyFrame(duration, animFactor);
                 float begin = (this.mRotations.Count == 0 ? this.mInitialRotation : this.mRotations[this.mRotations.Count - 1]);
                 this.mRotations.Add(begin + rot);

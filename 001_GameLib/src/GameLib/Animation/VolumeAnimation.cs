@@ -75,15 +75,14 @@ namespace GameLib.Animation
         {
             foreach (float num in volumes)
             {
-                float currFloat = (float)num;
                 addKeyFrame(duration, animFactor);
-                if (currFloat == NO_VOLUME_CHANGE)
+                if (num == NO_VOLUME_CHANGE)
                 {
                     mVolumes.Add(mVolumes.Count == 0 ? mInitialVolume : mVolumes[mVolumes.Count - 1]);
                 }
                 else
                 {
-                    mVolumes.Add(currFloat);
+                    mVolumes.Add(num);
                 }
             }
         }
@@ -92,10 +91,9 @@ namespace GameLib.Animation
         {
             foreach (float num in volumes)
             {
-                float curr = (float)num;
                 addKeyFrame(duration, animFactor);
                 float prev = mVolumes.Count == 0 ? mInitialVolume : mVolumes[mVolumes.Count - 1];
-                mVolumes.Add(prev + curr);
+                mVolumes.Add(prev + num);
             }
         }
     }

@@ -65,7 +65,7 @@ namespace GameLib.IO
             {
                 // do not save anything
                 mSaveFolder = null;
-                MessageBox.Show((IWin32Window)mMyGame, mMyGame.getResourceText("saveWorker_noSaveFolder_msg"),
+                MessageBox.Show(mMyGame, mMyGame.getResourceText("saveWorker_noSaveFolder_msg"),
                     mMyGame.getResourceText("saveWorker_noSaveFolder_title"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
 

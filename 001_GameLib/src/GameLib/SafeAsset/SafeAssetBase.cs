@@ -34,7 +34,7 @@ namespace GameLib.SafeAsset
 			
 			ST res;
 			if (sAssetBuffer.ContainsKey(assetName)) {
-				res = (ST)((object)sAssetBuffer[assetName]);
+				res = (ST)sAssetBuffer[assetName];
 			}
 			else {
 				res = (ST)create<ST>(assetName, contentManager);

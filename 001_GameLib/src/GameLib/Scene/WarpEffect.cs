@@ -134,7 +134,7 @@ namespace GameLib.Scene
         {
             pos.X /= mViewportSize.X;
             pos.Y /= mViewportSize.Y;
-            mWarps.Add((Warp)new BubbleWarp(pos, finalRadius, initialBulgeStrength, duration, animFactor));
+            mWarps.Add(new BubbleWarp(pos, finalRadius, initialBulgeStrength, duration, animFactor));
             Visible = true;
             Enabled = true;
         }
@@ -143,7 +143,7 @@ namespace GameLib.Scene
         {
             pos.X /= mViewportSize.X;
             pos.Y /= mViewportSize.Y;
-            mWarps.Add((Warp)new RippleWarp(pos, ringWidth, finalRadius, ringCount, initialBulgeStrength, duration, animFactor));
+            mWarps.Add(new RippleWarp(pos, ringWidth, finalRadius, ringCount, initialBulgeStrength, duration, animFactor));
             Visible = true;
             Enabled = true;
         }

@@ -171,51 +171,51 @@ namespace talvidor.Studio
 			TextElem userCreatedDoodlesText = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 			
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle0));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle0));
 			mDoodleButtons[0] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 			
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle1));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle1));
 			mDoodleButtons[1] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle2));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle2));
 			mDoodleButtons[2] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 			
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle3));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle3));
 			mDoodleButtons[3] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle4));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle4));
 			mDoodleButtons[4] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle5));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle5));
 			mDoodleButtons[5] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle6));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle6));
 			mDoodleButtons[6] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle7));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle7));
 			mDoodleButtons[7] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle8));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle8));
 			mDoodleButtons[8] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle9));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle9));
 			mDoodleButtons[9] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle10));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle10));
 			mDoodleButtons[10] = mLines.getLastLine().getLastText();
 			mLines.addBreak();
 			
-			addButton("-", 0.6f, BUTTON_COLOR_1, (int) buttonWidth, new ClickDelegate(onSelectDoodle11));
+			addButton("-", 0.6f, BUTTON_COLOR_1, buttonWidth, new ClickDelegate(onSelectDoodle11));
 			mDoodleButtons[11] = mLines.getLastLine().getLastText();
 			
 			mLines.addHorzPadding(GAP + mCurrentDoodleLines.Bounds.X);
@@ -227,18 +227,18 @@ namespace talvidor.Studio
 			
 			int widthForNavigationButtons = getMaxWidth(0.6f, Resources.msg_up, Resources.msg_down);
 			mLines.addHorzPadding(20);
-			addButton(Resources.msg_up, 0.6f, BUTTON_COLOR_2, (int) widthForNavigationButtons, new ClickDelegate(onDoodleUp));
+			addButton(Resources.msg_up, 0.6f, BUTTON_COLOR_2, widthForNavigationButtons, new ClickDelegate(onDoodleUp));
 			mDoodleUpButton = mLines.getLastLine().getLastText();
 			
 			mLines.addHorzPadding(buttonWidth - widthForNavigationButtons * 2 - 60 - 20 - 20);
-			addButton(Resources.msg_down, 0.6f, BUTTON_COLOR_2, (int) widthForNavigationButtons, new ClickDelegate(onDoodleDown));
+			addButton(Resources.msg_down, 0.6f, BUTTON_COLOR_2, widthForNavigationButtons, new ClickDelegate(onDoodleDown));
 			mDoodleDownButton = mLines.getLastLine().getLastText();
 			
 			mLines.addVertPadding(10);
 
 			int widthForImportButtons = getMaxWidth(0.6f, Resources.doodleBrowser_msg_newDoodle, Resources.doodleBrowser_msg_importDoodle);
-			addButton(Resources.doodleBrowser_msg_newDoodle, 0.6f, BUTTON_COLOR_4, (int) widthForImportButtons, new ClickDelegate(onNew));
-			addButton(Resources.doodleBrowser_msg_importDoodle, 0.6f, BUTTON_COLOR_4, (int) widthForImportButtons, new ClickDelegate(importDoodle));
+			addButton(Resources.doodleBrowser_msg_newDoodle, 0.6f, BUTTON_COLOR_4, widthForImportButtons, new ClickDelegate(onNew));
+			addButton(Resources.doodleBrowser_msg_importDoodle, 0.6f, BUTTON_COLOR_4, widthForImportButtons, new ClickDelegate(importDoodle));
 			
 			mLines.addHorzPadding(20);
 			addButton(Resources.doodleBrowser_msg_onlineDoodleLibrary, 0.6f, BUTTON_COLOR_4, new ClickDelegate(onOpenOnlineLibrary));

@@ -1032,7 +1032,7 @@ namespace talvidor.Studio
 
                 if ((elem is StudioTeleporter) && !((StudioTeleporter)elem).Buddy.Selected)
                 {
-                    mSelectedElems.Add((ElemBase)((StudioTeleporter)elem).Buddy);
+                    mSelectedElems.Add(((StudioTeleporter)elem).Buddy);
                     ((StudioTeleporter)elem).Buddy.Selected = true;
                 }
             }

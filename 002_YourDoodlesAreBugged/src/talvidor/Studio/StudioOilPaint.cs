@@ -32,7 +32,7 @@ namespace talvidor.Studio
 
         public StudioOilPaint(int index, Vector2? pos, float rotation,
             SpriteEffects spriteEffects, Palette palette)
-            : base(index, SOURCE_RECTS[(int)index], pos, rotation, spriteEffects)
+            : base(index, SOURCE_RECTS[index], pos, rotation, spriteEffects)
         {
             mTexture = palette.mDoodleLinesTexture;
         }
@@ -59,13 +59,13 @@ namespace talvidor.Studio
 
         public override void draw(SpriteBatch spriteBatch, Vector2 offset)
         {
-            spriteBatch.Draw(mTexture.Asset, mPos + offset, SOURCE_RECTS[(int)mElemIndex],
+            spriteBatch.Draw(mTexture.Asset, mPos + offset, SOURCE_RECTS[mElemIndex],
                 Color.White, mRotation, mOrigin, 1.0f, mSpriteEffects, 0);
         }
 
         public void drawForPlay(SpriteBatch spriteBatch)
         {
-            spriteBatch.Draw(mTexture.Asset, mPos / 3.0f, SOURCE_RECTS[(int)mElemIndex],
+            spriteBatch.Draw(mTexture.Asset, mPos / 3.0f, SOURCE_RECTS[mElemIndex],
                 Color.White, mRotation, mOrigin, 1.0f / 3.0f, mSpriteEffects, 0);
         }
 

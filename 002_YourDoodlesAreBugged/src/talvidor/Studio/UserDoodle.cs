@@ -461,7 +461,7 @@ namespace talvidor.Studio {
 							Vector2 pos = tele.Pos;
 							Vector2 connectLine = tele.Buddy.Pos - pos;
 							float connectLength = connectLine.Length();
-							float angle = (float) Util.calcRotationAsRad(connectLine.X, connectLine.Y);
+							float angle = Util.calcRotationAsRad(connectLine.X, connectLine.Y);
 
 							//! draw a line from this part to the buddy part
 							spriteBatch.Draw(mHighlightTexture.Asset,
@@ -569,7 +569,7 @@ namespace talvidor.Studio {
 			}
 
 			if (elem is DoodleElem || (elem is LineElem && ((LineElem)elem).MyType == LineElem.Type.STANDARD)) {
-				mElems.Add((DoodleElemBase) elem);
+				mElems.Add(elem);
 			} else if (elem is StudioOilPaint) {
 				mOilPaint.Add((StudioOilPaint) elem);
 			} else if (((LineElem)elem).MyType == LineElem.Type.POISON) {

@@ -53,7 +53,7 @@ namespace talvidor.UI
             // fit selected elements inside their background while growing
             if (mMouseOverAnimationTarget != null)
             {
-                TextElem te = (TextElem)target;
+                TextElem te = target;
                 float textWidth = te.Font.Asset.MeasureString(te.Text).X * te.FontScale;
                 float scaleX = (textWidth + 15) / textWidth;
                 float scaleY = 1; // don't intentionally expand vertically

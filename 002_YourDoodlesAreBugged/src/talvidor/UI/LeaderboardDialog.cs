@@ -109,7 +109,7 @@ namespace talvidor.UI {
 			this.mLoadingMessage.Lines.addText(new string[] {
 							Resources.leaderboardDialog_msg_loading});
 			this.mLoadingMessage.calcBoundsAndPositions();
-			AnimationBase pulseAnimation = new UniformScaleLoop(((UniformScaleAnimationTarget)(this.mLoadingMessage.Lines.getLastLine().getLastText())), 1f, 0.9f, 1f, 0.75f);
+			AnimationBase pulseAnimation = new UniformScaleLoop(this.mLoadingMessage.Lines.getLastLine().getLastText(), 1f, 0.9f, 1f, 0.75f);
 			pulseAnimation.Loop = true;
 			pulseAnimation.start();
 			this.mLoadingMessage.addAnimation(pulseAnimation, true);
@@ -594,7 +594,7 @@ namespace talvidor.UI {
 								sCurrentListIndex + 1 + ": " + Resources.ResourceManager.GetString("levelTitle_" + (sCurrentListIndex + 1), Resources.Culture) });
 				this.mCurrentContent.mSubTitle.calcBounds();
 				this.mCurrentContent.mSubTitle.setPos(new Vector2(((640 - (this.mCurrentContent.mSubTitle.Bounds.X / 2))), (this.mLines.Bounds.Y + 5 + this.mPadding)));
-				this.mPulseAnimation = new UniformScaleLoop(((UniformScaleAnimationTarget)(this.mCurrentContent.mSubTitle.getLastLine().getLastText())), 0.95f, 1.05f, 1f, 1.3f);
+				this.mPulseAnimation = new UniformScaleLoop(this.mCurrentContent.mSubTitle.getLastLine().getLastText(), 0.95f, 1.05f, 1f, 1.3f);
 				this.mPulseAnimation.start();
 			}
 			else {
@@ -733,10 +733,7 @@ namespace talvidor.UI {
 			
 			public EmptyAnimation() {
 				this.init(new SetValueDelegate(delegate(float currentValue) { return; }), 0f);
-				float _start = 0f;
-				float _end = 1f;
-				float[] _slowInSlowOutInfo = new float[1];
-				this.add(_start, _end, _slowInSlowOutInfo);
+				this.add(0f, 1f, new float[1]);
 			}
 		}
 		

@@ -137,7 +137,7 @@ namespace talvidor.UI
                     )
                         {
                         addImage (txt, mLines, mMyGame.StandardFont,
-                        ((Game)mMyGame).Content);
+                        mMyGame.Content);
                         }
                     else if (txt == LESS_THAN_TOKEN)
                         {
@@ -189,7 +189,7 @@ namespace talvidor.UI
         protected void addConfirm (string choice, float scale, int width)
             {
             this.addButton (choice, scale, MAIN_BUTTON_COLOR,
-                (int)width,
+                width,
                 new ClickDelegate (closeDialog));
             mRequireConfirm = true;
             }

@@ -68,7 +68,7 @@ namespace talvidor.UI
             initDialog();
             setDisplayTexts();
             mBrowseAnimation = new GenericAnimation();
-            mScissorRectForLeftRight = new Rectangle(384 + (int) mMyGame.GraphicsDevice.Viewport.X, 0, 511, mMyGame.GraphicsDevice.Viewport.Height);
+            mScissorRectForLeftRight = new Rectangle(384 + mMyGame.GraphicsDevice.Viewport.X, 0, 511, mMyGame.GraphicsDevice.Viewport.Height);
             int maxButtonWidth = getMaxWidth(0.6f, new string[] { talvidor.Properties.Resources.topScoresDialog_msg_previousDoodle, talvidor.Properties.Resources.topScoresDialog_msg_nextDoodle, talvidor.Properties.Resources.msg_close} );
             
             mCloseCtrl = new LineElem();
