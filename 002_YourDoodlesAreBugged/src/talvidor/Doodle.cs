@@ -826,27 +826,27 @@ namespace talvidor
                                 float moveX = 0f;
                                 float moveY = 0f;
 
-                                if (mouse.X < 10)
+                                if (mouse.X < AUTO_SCROLL_BORDER)
                                 {
-                                    moveX = mAutoScrollSpeed * 6f * (((int)mZoom) - 1)
+                                    moveX = mAutoScrollSpeed * AUTO_SCROLL_STEP * (((int)mZoom) - 1)
                                             / (mouse.LeftButton == ButtonState.Pressed || mouse.RightButton == ButtonState.Pressed ? 2
                                             : 1);
                                 }
-                                else if (mouse.X > WIDTH - (isOverSideButton ? 5 : 10))
+                                else if (mouse.X > WIDTH - (isOverSideButton ? AUTO_SCROLL_BORDER_IN_BUTTONS : AUTO_SCROLL_BORDER))
                                 {
-                                    moveX = -mAutoScrollSpeed * 6f * (((int)mZoom) - 1)
+                                    moveX = -mAutoScrollSpeed * AUTO_SCROLL_STEP * (((int)mZoom) - 1)
                                             / (mouse.LeftButton == ButtonState.Pressed || mouse.RightButton == ButtonState.Pressed ? 2
                                             : 1);
                                 }
-                                if (mouse.Y < 10)
+                                if (mouse.Y < AUTO_SCROLL_BORDER)
                                 {
-                                    moveY = mAutoScrollSpeed * 6f * (((int)mZoom) - 1)
+                                    moveY = mAutoScrollSpeed * AUTO_SCROLL_STEP * (((int)mZoom) - 1)
                                             / (mouse.LeftButton == ButtonState.Pressed || mouse.RightButton == ButtonState.Pressed ? 2
                                             : 1);
                                 }
-                                else if (mouse.Y > 710)
+                                else if (mouse.Y > HEIGHT - AUTO_SCROLL_BORDER)
                                 {
-                                    moveY = -mAutoScrollSpeed * 6f * (((int)mZoom) - 1)
+                                    moveY = -mAutoScrollSpeed * AUTO_SCROLL_STEP * (((int)mZoom) - 1)
                                             / (mouse.LeftButton == ButtonState.Pressed || mouse.RightButton == ButtonState.Pressed ? 2
                                             : 1);
                                 }
@@ -1359,13 +1359,13 @@ namespace talvidor
 
         private void toggleFastForward(bool playSound)
         {
-            mLiceIterations = mLiceIterations == 1 ? 4 : 1;
+            mLiceIterations = mLiceIterations == 1 ? FAST_FORWARD_FACTOR : 1;
 
-            mFastForwardButton.setBackgroundColor(mLiceIterations == 4
+            mFastForwardButton.setBackgroundColor(mLiceIterations == FAST_FORWARD_FACTOR
                     ? LiceGameDialog.CLOSE_BUTTON_COLOR : LiceGameDialog.BUTTON_COLOR_1);
             if (playSound)
             {
-                mMyGame.SoundBank.PlayCue(mLiceIterations == 4 ? "Start Fast Forward" : "Stop Fast Forward");
+                mMyGame.SoundBank.PlayCue(mLiceIterations == FAST_FORWARD_FACTOR ? "Start Fast Forward" : "Stop Fast Forward");
             }
         }
 

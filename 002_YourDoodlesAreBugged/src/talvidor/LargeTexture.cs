@@ -47,7 +47,7 @@ namespace talvidor
         // コンストラクタ
         private LargeTexture(GraphicsDevice graphics)
         {
-            mTextures = new Texture2D[ 4 ];
+            mTextures = new Texture2D[ TEXTURE_COUNT ];
             prepareTextures( graphics );
         }
 

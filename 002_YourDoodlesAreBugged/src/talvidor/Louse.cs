@@ -113,7 +113,7 @@ public class Louse : RotateAnimationTarget2D, UniformScaleAnimationTarget, MoveA
 	{
 		public FlowerParticleSource( Vector2 pos, Particle2DSourceList sources, Particle2DSpawner spawner )
 		:
-		base( pos, 0.3f, -1.0f, sources, spawner )
+		base( pos, PARTICLE_SPAWN_DURATION, -1.0f, sources, spawner )
 		{
 			sources.add( this );
 		}

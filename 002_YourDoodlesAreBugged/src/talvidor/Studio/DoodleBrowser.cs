@@ -398,7 +398,7 @@ namespace talvidor.Studio
 
 		private void displaySelectedDoodle()
 		{
-			Color[] pixel = new Color[57600];
+			Color[] pixel = new Color[UserDoodle.THUMBNAIL_WIDTH * UserDoodle.THUMBNAIL_HEIGHT];
 			FileStream doodleFile = null;
 			bool thumbnailAvailable = false;
 			
@@ -463,7 +463,7 @@ namespace talvidor.Studio
 			}
 			
 			mThumbnailText.Text = thumbnailAvailable ? "" : Resources.doodleBrowser_msg_noPreview;
-			mThumbnailTexture.Asset.SetData<Microsoft.Xna.Framework.Graphics.Color>(0, new Rectangle(29, 35, 320, 180), pixel, 0, pixel.Length, SetDataOptions.None);
+			mThumbnailTexture.Asset.SetData<Microsoft.Xna.Framework.Graphics.Color>(0, new Rectangle(29, 35, UserDoodle.THUMBNAIL_WIDTH, UserDoodle.THUMBNAIL_HEIGHT), pixel, 0, pixel.Length, SetDataOptions.None);
 			
 			displayDoodleList();
 		}
@@ -584,7 +584,7 @@ namespace talvidor.Studio
 						try { input.Close(); } catch {}
 					}
 
-					if (doodleFileVersion > 3) {
+					if (doodleFileVersion > UserDoodle.DATA_VERSION) {
 						mMyGame.Dialogs.showDialog(new LiceGameConfirmDialog(Resources.importDoodleHasNewerVersionDialog_title, Resources.importDoodleHasNewerVersionDialog_msg, 
 							true, true, mMyGame, null));
 						return;

@@ -14,8 +14,8 @@ namespace talvidor.Studio
 {
 	public class DoodleElem : DoodleElemBase
 	{
-		private const int MIDDLE_X = 2048;
-		private const int MIDDLE_Y = 2048;
+		private const int MIDDLE_X = LargeTexture.MIDDLE_X;
+		private const int MIDDLE_Y = LargeTexture.MIDDLE_Y;
 
 		public int DoodleIndex { get { return DOODLE_ELEMS[mElemIndex].mDoodleIndex; } }
 		public int PaletteIndex { get { return DOODLE_ELEMS[mElemIndex].mPaletteIndex; } }

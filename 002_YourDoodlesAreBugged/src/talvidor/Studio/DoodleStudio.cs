@@ -324,21 +324,21 @@ namespace talvidor.Studio
                     float autoScrollY = 0;
 
                     // Auto scroll if mouse is at the border
-                    if (mouse.X < 10)
+                    if (mouse.X < AUTO_SCROLL_BORDER)
                     {
-                        autoScrollX = (6*mAutoScrollSpeed)*(int)(mZoom-1);
+                        autoScrollX = (AUTO_SCROLL_STEP*mAutoScrollSpeed)*(int)(mZoom-1);
                     }
-                    else if (mouse.X > 1270)
+                    else if (mouse.X > WIDTH - AUTO_SCROLL_BORDER)
                     {
-                        autoScrollX = (-6*mAutoScrollSpeed)*(int)(mZoom-1);
+                        autoScrollX = (-AUTO_SCROLL_STEP*mAutoScrollSpeed)*(int)(mZoom-1);
                     }
-                    if (mouse.Y < (foundButton ? 5 : 10))
+                    if (mouse.Y < (foundButton ? AUTO_SCROLL_BORDER_IN_BUTTONS : AUTO_SCROLL_BORDER))
                     {
-                        autoScrollY = (6*mAutoScrollSpeed)*(int)(mZoom-1);
+                        autoScrollY = (AUTO_SCROLL_STEP*mAutoScrollSpeed)*(int)(mZoom-1);
                     }
-                    else if (mouse.Y > 710)
+                    else if (mouse.Y > HEIGHT - AUTO_SCROLL_BORDER)
                     {
-                        autoScrollY = (-6*mAutoScrollSpeed)*(int)(mZoom-1);
+                        autoScrollY = (-AUTO_SCROLL_STEP*mAutoScrollSpeed)*(int)(mZoom-1);
                     }
                     panCanvas((int)autoScrollX, (int)autoScrollY);
                 }
@@ -580,7 +580,7 @@ namespace talvidor.Studio
             {
                 Vector2 effectivePos = mCursorPos * 3f + DrawableLiceGameComponent.CURSOR_ORIGIN;
 
-                if ((effectivePos.X < 10) || (effectivePos.X > 32 * 40 * 3 - 10) ||
+                if ((effectivePos.X < 10) || (effectivePos.X > WIDTH * 3 - 10) ||
                     (effectivePos.Y < 10) || (effectivePos.Y > 2150))
                 {
                     return;
@@ -680,7 +680,7 @@ namespace talvidor.Studio
                     {
                         Vector2 effectivePos = mCursorPos * 3f + DrawableLiceGameComponent.CURSOR_ORIGIN;
 
-                        if ((effectivePos.X >= 10) && (effectivePos.X <= 32 * 40 * 3 - 10) &&
+                        if ((effectivePos.X >= 10) && (effectivePos.X <= WIDTH * 3 - 10) &&
                             (effectivePos.Y >= 10) && (effectivePos.Y <= 2150))
                         {
                             // Draw the static (semi-transparent) louse window sprite with correct orientation
@@ -980,8 +980,8 @@ namespace talvidor.Studio
 
         private void createTeleport()
         {
-            Vector2 pos1 = new Vector2((-mViewPos.X + (32 * 40) / 2) * 3f / mZoom,
-                                        (-mViewPos.Y + 720 / 2) * 3f / mZoom);
+            Vector2 pos1 = new Vector2((-mViewPos.X + CENTER_X) * 3f / mZoom,
+                                        (-mViewPos.Y + CENTER_Y) * 3f / mZoom);
 
             StudioTeleporter[] teleporters = mDoodle.addTeleporterPair(pos1, mMyGame);
 
@@ -1064,11 +1064,11 @@ namespace talvidor.Studio
             }
 
             // Check element count
-            if (mDoodle.getTotalElemCount() + normalCount > 4000)
+            if (mDoodle.getTotalElemCount() + normalCount > UserDoodle.MAX_ELEM_COUNT)
             {
                 mMyGame.SoundBank.PlayCue("Select Locked Palette Item");
                 showNotification(talvidor.Properties.Resources.tooManyElements_title,
-                                 string.Format(talvidor.Properties.Resources.tooManyElements_msg_afterCopy, 4000));
+                                 string.Format(talvidor.Properties.Resources.tooManyElements_msg_afterCopy, UserDoodle.MAX_ELEM_COUNT));
                 return;
             }
 
@@ -1235,8 +1235,8 @@ namespace talvidor.Studio
             if (mDoodle.addElem(elem))
             {
                 // Correctly position it (0, 0 of its rect will be its new pos)
-                elem.Pos = new Vector2((-mViewPos.X + (32 * 40) / 2) * 3f / mZoom,
-                                        (-mViewPos.Y + 720 / 2) * 3f / mZoom);
+                elem.Pos = new Vector2((-mViewPos.X + CENTER_X) * 3f / mZoom,
+                                        (-mViewPos.Y + CENTER_Y) * 3f / mZoom);
 
                 // Select it
                 select(elem, true);
@@ -1683,7 +1683,7 @@ namespace talvidor.Studio
         {
             // Show notification, telling the user he cannot put more bugs in the studio;
             int maxLice = mDoodle.getMaxLouseCount();
-            if (maxLice == 2000)
+            if (maxLice == UserDoodle.MAX_OVERALL_LOUSE_COUNT)
             {
                 showNotification(talvidor.Properties.Resources.tooManyBugs_title,
                                  string.Format(afterCopy ? talvidor.Properties.Resources.tooManyBugs_msg_totalLimit_afterCopy : talvidor.Properties.Resources.tooManyBugs_msg_totalLimit,
@@ -1703,7 +1703,7 @@ namespace talvidor.Studio
         private void notifyTooManyTeleports(bool afterCopy)
         {
             int maxTeleports = mDoodle.getMaxTeleportCount();
-            if (maxTeleports == 50)
+            if (maxTeleports == UserDoodle.MAX_OVERALL_TELEPORT_COUNT)
             {
                 showNotification(talvidor.Properties.Resources.tooManyTeleports_title,
                                  string.Format(afterCopy ? talvidor.Properties.Resources.tooManyTeleports_msg_totalLimit_afterCopy : talvidor.Properties.Resources.tooManyTeleports_msg_totalLimit,

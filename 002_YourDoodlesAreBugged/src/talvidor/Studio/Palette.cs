@@ -373,7 +373,7 @@ namespace talvidor.Studio
             {
                 if ((mPaletteIndex >= 0 && mDoodleElems[mCurrentElemIndex].DoodleIndex > mLastCompleteLevel) ||
                     (mPaletteIndex == -1 && mCurrentElemIndex >= OIL_ELEM_INDEX_OFFSET && mLastCompleteLevel < 14) ||
-                    (mPaletteIndex == -1 && mCurrentElemIndex < OIL_ELEM_INDEX_OFFSET && mUnlockedSubLinesPaletteCount < ((mCurrentElemIndex / 22) + 1)))
+                    (mPaletteIndex == -1 && mCurrentElemIndex < OIL_ELEM_INDEX_OFFSET && mUnlockedSubLinesPaletteCount < ((mCurrentElemIndex / LineElem.ELEM_COUNT) + 1)))
                 {
                     mMyGame.SoundBank.PlayCue("Select Locked Palette Item");
                     return;
@@ -386,8 +386,8 @@ namespace talvidor.Studio
                 {
                     if (mCurrentElemIndex < OIL_ELEM_INDEX_OFFSET)
                     {
-                        elem = new LineElem((LineElem.Type) (mCurrentElemIndex / 22),
-                            mCurrentElemIndex % 22, null, 0, SpriteEffects.None, this);
+                        elem = new LineElem((LineElem.Type) (mCurrentElemIndex / LineElem.ELEM_COUNT),
+                            mCurrentElemIndex % LineElem.ELEM_COUNT, null, 0, SpriteEffects.None, this);
                         rect = LineElem.getPaletteRect(mCurrentElemIndex);
                     }
                     else
@@ -421,7 +421,7 @@ namespace talvidor.Studio
                     mMyGame.SoundBank.PlayCue("Select Locked Palette Item");
                     mMyGame.pauseGame();
                     mMyGame.Dialogs.showDialog(new LiceGameConfirmDialog(
-                        Properties.Resources.tooManyElements_title, string.Format(Properties.Resources.tooManyElements_msg, 4000), false, false, mMyGame,
+                        Properties.Resources.tooManyElements_title, string.Format(Properties.Resources.tooManyElements_msg, UserDoodle.MAX_ELEM_COUNT), false, false, mMyGame,
                         delegate(int choice)
                         {
                             mMyGame.unpauseGame();
@@ -594,19 +594,19 @@ namespace talvidor.Studio
             mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_standardLines,
                 pos + new Vector2(500, -30), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_standardLines) / 2,
                 2, SpriteEffects.None, 0);
-            mMyGame.mSpriteBatch.Draw(mDoodleLinesTexture.Asset, pos, new Rectangle(0, 0, OIL_ELEM_INDEX_OFFSET, 500), LineElem.COLORS[0]);
+            mMyGame.mSpriteBatch.Draw(mDoodleLinesTexture.Asset, pos, new Rectangle(0, 0, 1000, 500), LineElem.COLORS[0]);
             pos.X += 1216;
             if (mLastCompleteLevel >= 10)
             {
                 mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_poisonLines,
                     pos + new Vector2(500, -30), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_poisonLines) / 2,
                     2, SpriteEffects.None, 0);
-                mMyGame.mSpriteBatch.Draw(mDoodleLinesTexture.Asset, pos, new Rectangle(0, 0, OIL_ELEM_INDEX_OFFSET, 500), LineElem.COLORS[1]);
+                mMyGame.mSpriteBatch.Draw(mDoodleLinesTexture.Asset, pos, new Rectangle(0, 0, 1000, 500), LineElem.COLORS[1]);
             }
             else
             {
-                mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_lockedLines + " " + (char) 0x85,
-                    pos + new Vector2(500, -30), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_lockedLines + " " + (char) 0x85) / 2,
+                mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_lockedLines + " " + LOCK,
+                    pos + new Vector2(500, -30), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_lockedLines + " " + LOCK) / 2,
                     2, SpriteEffects.None, 0);
             }
             if (mLastCompleteLevel >= 14)
@@ -614,12 +614,12 @@ namespace talvidor.Studio
                 mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_oil,
                     pos2 + new Vector2(500, -50), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_oil) / 2,
                     2, SpriteEffects.None, 0);
-                mMyGame.mSpriteBatch.Draw(mDoodleLinesTexture.Asset, pos2, new Rectangle(0, 500, OIL_ELEM_INDEX_OFFSET, 500), Color.White);
+                mMyGame.mSpriteBatch.Draw(mDoodleLinesTexture.Asset, pos2, new Rectangle(0, 500, 1000, 500), Color.White);
             }
             else
             {
-                mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_lockedOil + " " + (char) 0x85,
-                    pos2 + new Vector2(500, -50), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_lockedOil + " " + (char) 0x85) / 2,
+                mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_lockedOil + " " + LOCK,
+                    pos2 + new Vector2(500, -50), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_lockedOil + " " + LOCK) / 2,
                     2, SpriteEffects.None, 0);
             }
             pos.X += 1216;
@@ -628,12 +628,12 @@ namespace talvidor.Studio
                 mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_gravityInvertLines,
                     pos + new Vector2(500, -30), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_gravityInvertLines) / 2,
                     2, SpriteEffects.None, 0);
-                mMyGame.mSpriteBatch.Draw(mDoodleLinesTexture.Asset, pos, new Rectangle(0, 0, OIL_ELEM_INDEX_OFFSET, 500), LineElem.COLORS[2]);
+                mMyGame.mSpriteBatch.Draw(mDoodleLinesTexture.Asset, pos, new Rectangle(0, 0, 1000, 500), LineElem.COLORS[2]);
             }
             else
             {
-                mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_lockedLines + " " + (char) 0x85,
-                    pos + new Vector2(500, -30), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_lockedLines + " " + (char) 0x85) / 2,
+                mMyGame.mSpriteBatch.DrawString(mMyGame.StandardFont.Asset, Properties.Resources.palette_msg_lockedLines + " " + LOCK,
+                    pos + new Vector2(500, -30), LiceGame.TEXT_COLOR, 0, mMyGame.StandardFont.Asset.MeasureString(Properties.Resources.palette_msg_lockedLines + " " + LOCK) / 2,
                     2, SpriteEffects.None, 0);
             }
         }

@@ -262,9 +262,9 @@ namespace talvidor.Studio
 
       // only send input data to element that is in focus
       if ( mFocusedElemIndex == 0 )
-        processKeyboardInputField ( mTextElems [ mFocusedElemIndex ], 25 );
+        processKeyboardInputField ( mTextElems [ mFocusedElemIndex ], DoodleTOC.MAX_DOODLE_NAME_LEN );
       else if ( mFocusedElemIndex == 1 )
-        processKeyboardInputField ( mTextElems [ mFocusedElemIndex ], 15 );
+        processKeyboardInputField ( mTextElems [ mFocusedElemIndex ], DoodleTOC.MAX_PLAYER_NAME_LEN );
       else if ( mFocusedElemIndex < mLastControlIndex )
         processKeyboardInputField ( mTextElems[mFocusedElemIndex], 5, digitsOnlyInputCheck );
     }

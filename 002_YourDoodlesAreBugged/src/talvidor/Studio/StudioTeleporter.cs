@@ -38,12 +38,12 @@ namespace talvidor.Studio {
 
 		public StudioTeleporter(Type type, Vector2 pos, LiceGame myGame) 
 		: base(pos, new Vector2(40, 40),
-				new Rectangle((int) pos.X - 50, (int) pos.Y - 50 - 3, 100, 100)) {
+				new Rectangle((int) pos.X - 50, (int) pos.Y - 50 - 3, SIZE, SIZE)) {
 			mType = type;
 			mSprite = SafeTexture2D.get("Images/Teleport Spiral", myGame.Content);
 			mAnimation = new RotateAnimation2D();
 			var direction = (mType == Type.ENTRY) ? -2 * (float) Math.PI : 2 * (float) Math.PI;
-			mAnimation.rotateBy(this, 5, 1.0f, (float) LiceGame.sRandom.NextDouble() * 2 * (float) Math.PI, direction);
+			mAnimation.rotateBy(this, Teleporter.ROTATION_DURATION, 1.0f, (float) LiceGame.sRandom.NextDouble() * 2 * (float) Math.PI, direction);
 			mAnimation.Loop = true;
 			mAnimation.start();
 		}

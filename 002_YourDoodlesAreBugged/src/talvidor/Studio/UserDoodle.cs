@@ -203,7 +203,7 @@ namespace talvidor.Studio {
 			mHoneyPotsTexture = SafeTexture2D.get("Images/Studio/HoneyPots", myGame.Content);
 			mIconTexture = SafeTexture2D.get("Images/Icons", myGame.Content);
 
-			mDoodleData = new Color[1280 * 720];
+			mDoodleData = new Color[PlayfieldBase.COUNT];
 
 			mInkEffect = SafeEffect.get("FX/Ink", myGame.Content);
 
@@ -889,14 +889,14 @@ namespace talvidor.Studio {
 
 			mMyGame.restoreOriginalBackbufferRenderTarget();
 
-			LiceGame.sRenderTarget.GetTexture().GetData(0, new Rectangle(0, 0, 1280, 720), mDoodleData, 0, mDoodleData.Length);
+			LiceGame.sRenderTarget.GetTexture().GetData(0, new Rectangle(0, 0, PlayfieldBase.WIDTH, PlayfieldBase.HEIGHT), mDoodleData, 0, mDoodleData.Length);
 
 			//! the mDoodleData field is now initialized with pre-multiplied alpha data in the array, for
 			//! writing the doodle file.
 
 			if (mShowDebugInk) {
 				if (sDoodleDataTexture == null) {
-					sDoodleDataTexture = new Texture2D(mMyGame.GraphicsDevice, 1280, 720);
+					sDoodleDataTexture = new Texture2D(mMyGame.GraphicsDevice, PlayfieldBase.WIDTH, PlayfieldBase.HEIGHT);
 				}
 				sDoodleDataTexture.SetData(mDoodleData);
 			}

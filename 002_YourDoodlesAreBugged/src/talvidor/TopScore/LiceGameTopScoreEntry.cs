@@ -6,7 +6,7 @@ namespace talvidor.TopScore
 {
     public class LiceGameTopScoreEntry : TopScoreEntry
     {
-        private const long MIN_TIME = 10000000L;  //1 sec        
+        private const long MIN_TIME = GameLib.Util.TICKS_IN_SECOND;  //1 sec        
         private const long MAX_TIME = 180000000000L;  //300 min
         private TimeSpan mTime;
         public TimeSpan Time

@@ -88,7 +88,7 @@ namespace talvidor.TopScore
 
             if (type == LeaderboardDialog.Type.GLOBAL)
             {
-                lead_loadGlobalPage(firstOnPage, firstOnPage + 10 - 1);
+                lead_loadGlobalPage(firstOnPage, firstOnPage + LeaderboardDialog.PAGE_SIZE - 1);
                 i = 0;
                 n = lead_getPageSize();
             }
@@ -97,7 +97,7 @@ namespace talvidor.TopScore
                 if (!newList)
                     lead_loadFriendsPage();
                 i = firstOnPage - 1;
-                n = Math.Min(10, lead_getPageSize() - i);
+                n = Math.Min(LeaderboardDialog.PAGE_SIZE, lead_getPageSize() - i);
             }
 
             int actuallyFilled = 0;
@@ -126,7 +126,7 @@ namespace talvidor.TopScore
                     nextPlayerTimeInList = timeString;
                 }
             }
-            for (; actuallyFilled < 10; actuallyFilled++)
+            for (; actuallyFilled < LeaderboardDialog.PAGE_SIZE; actuallyFilled++)
             {
                 if (actuallyFilled > 0)
                 {

@@ -134,7 +134,7 @@ namespace talvidor.UI
 			sParticleContainer.update (elapsedSeconds);
 			sParticleSources.update (elapsedSeconds);
 
-			processKeyboardInputField (mNameElem, 15, null);
+			processKeyboardInputField (mNameElem, DoodleTOC.MAX_PLAYER_NAME_LEN, null);
 		}
 
 

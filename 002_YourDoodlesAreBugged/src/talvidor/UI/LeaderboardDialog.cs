@@ -366,7 +366,7 @@ namespace talvidor.UI {
 				this.mAfterPageLoadBrowseDir = BrowseDir.UP;
 				this.mPageNumberA[sCurrentListIndex]--;
 				if ((this.mPageNumberA[sCurrentListIndex] < 0)) {
-					this.mPageNumberA[sCurrentListIndex] = (((this.mCurrentListSize - 1)) / 10);
+					this.mPageNumberA[sCurrentListIndex] = (((this.mCurrentListSize - 1)) / PAGE_SIZE);
 				}
 				this.loadNextPage(sCurrentListIndex, false, false);
 			}
@@ -378,7 +378,7 @@ namespace talvidor.UI {
 				this.mMyGame.SoundBank.PlayCue("Dialog Change");
 				this.mAfterPageLoadBrowseDir = BrowseDir.DOWN;
 				this.mPageNumberA[sCurrentListIndex]++;
-				if ((this.mPageNumberA[sCurrentListIndex] > (((this.mCurrentListSize - 1)) / 10))) {
+				if ((this.mPageNumberA[sCurrentListIndex] > (((this.mCurrentListSize - 1)) / PAGE_SIZE))) {
 					this.mPageNumberA[sCurrentListIndex] = 0;
 				}
 				this.loadNextPage(sCurrentListIndex, false, false);

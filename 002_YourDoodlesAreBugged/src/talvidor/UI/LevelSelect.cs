@@ -392,7 +392,7 @@ namespace talvidor.UI {
             }
             // Holding the right arrow key or D speeds up the blue louse.
             int liceInTargetCount = mLiceInTargetCount;
-            int numLiceCycles = (keyboardState.IsKeyDown(Keys.Right) || keyboardState.IsKeyDown(Keys.D)) ? 4 : 1;
+            int numLiceCycles = (keyboardState.IsKeyDown(Keys.Right) || keyboardState.IsKeyDown(Keys.D)) ? FAST_FORWARD_FACTOR : 1;
             for (int i = 0; i < numLiceCycles; i++) {
                 mBlueLouse.simpleUpdate(deltaTime, (i == 0));
                 mParticleContainer.update(deltaTime);
