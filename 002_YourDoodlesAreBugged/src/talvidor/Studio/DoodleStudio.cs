@@ -581,7 +581,7 @@ namespace talvidor.Studio
                 Vector2 effectivePos = mCursorPos * 3f + DrawableLiceGameComponent.CURSOR_ORIGIN;
 
                 if ((effectivePos.X < 10) || (effectivePos.X > WIDTH * 3 - 10) ||
-                    (effectivePos.Y < 10) || (effectivePos.Y > 2150))
+                    (effectivePos.Y < 10) || (effectivePos.Y > HEIGHT * 3 - 10))
                 {
                     return;
                 }
@@ -681,7 +681,7 @@ namespace talvidor.Studio
                         Vector2 effectivePos = mCursorPos * 3f + DrawableLiceGameComponent.CURSOR_ORIGIN;
 
                         if ((effectivePos.X >= 10) && (effectivePos.X <= WIDTH * 3 - 10) &&
-                            (effectivePos.Y >= 10) && (effectivePos.Y <= 2150))
+                            (effectivePos.Y >= 10) && (effectivePos.Y <= HEIGHT * 3 - 10))
                         {
                             // Draw the static (semi-transparent) louse window sprite with correct orientation
                             StudioLouse.drawLouseSprite(mMyGame.mSpriteBatch, mLouseSprite, effectivePos,
